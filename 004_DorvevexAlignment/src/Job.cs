@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
+using CultureInfo = System.Globalization.CultureInfo;
 using System.IO;
 using System.Linq;
 using System.Text;

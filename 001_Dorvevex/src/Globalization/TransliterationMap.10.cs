@@ -7,7 +7,7 @@ namespace Dorvevex.Globalization
     /// separate char array, so changing one entry's contents never affects another key that happens
     /// to map to the same letters.
     /// </summary>
-    internal static class TransliterationMap
+    internal static partial class TransliterationMap
     {
         /// <summary>
         /// Fills the given dictionary with entries for the range U+FB50 through U+FDFF. The map

@@ -9,7 +9,7 @@ namespace Dorvevex.Globalization
     /// cover the same character, and no method may run twice on one map. A value of length zero
     /// means the character is dropped from the text, not replaced with a space.
     /// </summary>
-    internal static class TransliterationMap
+    internal static partial class TransliterationMap
     {
         /// <summary>
         /// Vulgar fractions become ASCII "n/d" with a space on each side, and Roman numeral

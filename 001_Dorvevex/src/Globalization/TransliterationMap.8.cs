@@ -9,7 +9,7 @@ namespace Dorvevex.Globalization
     /// be loaded into the same dictionary. No two blocks shown here share a code point, so they can
     /// all feed one map.
     /// </summary>
-    internal static class TransliterationMap
+    internal static partial class TransliterationMap
     {
         #region Ethiopic Extended map
 

@@ -7,6 +7,7 @@ using Dorvevex.Security.Cryptography;
 using System.Security.Cryptography;
 using System.Security.Authentication;
 using System.Globalization;
+using CultureInfo = System.Globalization.CultureInfo;
 using System.Net;
 
 namespace Dorvevex.Integration

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using CultureInfo = System.Globalization.CultureInfo;
 using System.Reflection;
 using System.IO;
 using System.Security;

@@ -7,6 +7,7 @@ using Dorvevex.ContentParsing;
 using Dorvevex.Globalization;
 using Dorvevex.LogiTrans2.Sentences;
 using System.Globalization;
+using CultureInfo = System.Globalization.CultureInfo;
 
 namespace Dorvevex.IO.Bitext
 {
