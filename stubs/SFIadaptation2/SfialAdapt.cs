@@ -114,8 +114,8 @@ namespace SFIadaptation2
                 foreach (var (i, j, b, cost) in path)
                 {
                     string line = string.Format(CultureInfo.InvariantCulture, "{0:0.0000}\t{1}-{2}\t{3}\t{4}", cost, _beads[b].Src, _beads[b].Tgt,
-                        string.Join(" ", src.Skip(i).Take(_beads[b].Src).Select(x => x.Id)),
-                        string.Join(" ", tgt.Skip(j).Take(_beads[b].Tgt).Select(x => x.Id)));
+                        string.Join(" ", new ArraySegment<Sentence>(src, i, _beads[b].Src).Select(x => x.Id)),
+                        string.Join(" ", new ArraySegment<Sentence>(tgt, j, _beads[b].Tgt).Select(x => x.Id)));
                     writer.WriteLine(line);
                     if (_verbose > 1)
                         _console?.WriteLine(line);
