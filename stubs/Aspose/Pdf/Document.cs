@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using UglyToad.PdfPig;
 
 namespace Aspose.Pdf
 {
@@ -12,24 +13,48 @@ namespace Aspose.Pdf
         public void SetLicense(string licenseName) => throw new InvalidOperationException("no licence");
     }
 
+    /// <summary>Opening fails at once for a file that is not a PDF.</summary>
     public class Document : IDisposable
     {
-        public Document(string filename) => throw new NotSupportedException("Aspose.Pdf.Document(string)");
+        private readonly PdfDocument _pdf;
 
-        public PageCollection Pages => throw new NotSupportedException("Aspose.Pdf.Document.Pages");
+        public Document(string filename)
+        {
+            _pdf = PdfDocument.Open(filename);
+            Pages = new PageCollection(_pdf);
+        }
 
-        public void Dispose() => throw new NotSupportedException("Aspose.Pdf.Document.Dispose");
+        public PageCollection Pages { get; }
+
+        public void Dispose() => _pdf.Dispose();
     }
 
     public class PageCollection : IEnumerable<Page>
     {
-        public IEnumerator<Page> GetEnumerator() => throw new NotSupportedException("Aspose.Pdf.PageCollection.GetEnumerator");
+        private readonly PdfDocument _pdf;
+
+        internal PageCollection(PdfDocument pdf) => _pdf = pdf;
+
+        public IEnumerator<Page> GetEnumerator()
+        {
+            for (var number = 1; number <= _pdf.NumberOfPages; number++)
+                yield return new Page(_pdf, number);
+        }
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    /// <summary>A page's content is read only when it is visited, so a damaged page fails there.</summary>
     public class Page
     {
-        public int Number => throw new NotSupportedException("Aspose.Pdf.Page.Number");
+        internal Page(PdfDocument pdf, int number)
+        {
+            Pdf = pdf;
+            Number = number;
+        }
+
+        internal PdfDocument Pdf { get; }
+
+        public int Number { get; }
     }
 }
