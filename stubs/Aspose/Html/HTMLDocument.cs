@@ -2,6 +2,9 @@
 // (005_DorvevexContentParsing/src/Documents/Html.2.cs, HtmlDocWorker.cs, MHTML.cs, NodeExtensions.cs), on AngleSharp.
 using System;
 using System.IO;
+using IElement = AngleSharp.Dom.IElement;
+using AngleSharp.Html.Dom;
+using AngleSharp.Html.Parser;
 using Aspose.Html.Dom;
 
 namespace Aspose.Html
@@ -19,6 +22,7 @@ namespace Aspose.Html
         Scripts = 1
     }
 
+    /// <summary>AngleSharp has no script engine here, so page scripts never run, sandboxed or not.</summary>
     public class Configuration : IDisposable
     {
         public Sandbox Security { get; set; }
@@ -26,48 +30,64 @@ namespace Aspose.Html
         public void Dispose() { }
     }
 
+    /// <summary>
+    /// Files and streams are decoded as UTF-8 (a byte-order mark still wins); a meta charset is
+    /// not followed, which is why HtmlDocWorker hands over a UTF-8 copy of other files.
+    /// </summary>
     public class HTMLDocument : Document, IDisposable
     {
-        public HTMLDocument(string address) => throw new NotSupportedException("Aspose.Html.HTMLDocument(string)");
+        public HTMLDocument(string address) : base(Parse(File.ReadAllText(address))) { }
 
-        public HTMLDocument(string content, string url, Configuration configuration) => throw new NotSupportedException("Aspose.Html.HTMLDocument(string, string, Configuration)");
+        public HTMLDocument(string content, string url, Configuration configuration) : base(Parse(content)) { }
 
-        public HTMLDocument(Stream content, string baseUri) => throw new NotSupportedException("Aspose.Html.HTMLDocument(Stream, string)");
+        public HTMLDocument(Stream content, string baseUri) : base(Parse(new StreamReader(content).ReadToEnd())) { }
+
+        private IHtmlDocument Html => (IHtmlDocument)Inner;
 
         public string Title
         {
-            get => throw new NotSupportedException("Aspose.Html.HTMLDocument.Title");
-            set => throw new NotSupportedException("Aspose.Html.HTMLDocument.Title");
+            get => Html.Title;
+            set => Html.Title = value;
         }
 
-        public HTMLElement Body => throw new NotSupportedException("Aspose.Html.HTMLDocument.Body");
+        public HTMLElement Body => (HTMLElement)Wrap(Html.Body);
 
-        public void Dispose() => throw new NotSupportedException("Aspose.Html.HTMLDocument.Dispose");
+        public void Dispose() => Html.Dispose();
+
+        private static IHtmlDocument Parse(string content) => new HtmlParser().ParseDocument(content);
     }
 
     public class HTMLElement : Element
     {
+        internal HTMLElement(IElement element) : base(element) { }
     }
 
     public class HTMLScriptElement : HTMLElement
     {
+        internal HTMLScriptElement(IElement element) : base(element) { }
     }
 
     public class HTMLNoScriptElement : HTMLElement
     {
+        internal HTMLNoScriptElement(IElement element) : base(element) { }
     }
 
     public class HTMLTableElement : HTMLElement
     {
-        public HTMLCollection Rows => throw new NotSupportedException("Aspose.Html.HTMLTableElement.Rows");
+        internal HTMLTableElement(IElement element) : base(element) { }
+
+        public HTMLCollection Rows => new HTMLCollection(((IHtmlTableElement)Inner).Rows);
     }
 
     public class HTMLTableRowElement : HTMLElement
     {
-        public HTMLCollection Cells => throw new NotSupportedException("Aspose.Html.HTMLTableRowElement.Cells");
+        internal HTMLTableRowElement(IElement element) : base(element) { }
+
+        public HTMLCollection Cells => new HTMLCollection(((IHtmlTableRowElement)Inner).Cells);
     }
 
     public class HTMLTableCellElement : HTMLElement
     {
+        internal HTMLTableCellElement(IElement element) : base(element) { }
     }
 }

@@ -1,149 +1,229 @@
 // Stand-in for Aspose.Html (a paid library that is not served), written from the project's calls
 // (005_DorvevexContentParsing/src/Documents/Html.2.cs, HtmlDocWorker.cs, MHTML.cs, NodeExtensions.cs), on AngleSharp.
-using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using AngleSharp;
+using AngleSharp.Dom;
+using AngleSharp.Html.Dom;
 
 namespace Aspose.Html.Dom
 {
+    /// <summary>
+    /// Wraps an AngleSharp node; one AngleSharp node always gives the same wrapper, whose class
+    /// follows the node's kind (HTML table parts, script, noscript and other HTML elements).
+    /// </summary>
     public class Node
     {
         public const ushort ELEMENT_NODE = 1;
         public const ushort TEXT_NODE = 3;
         public const ushort COMMENT_NODE = 8;
 
-        internal Node() { }
+        private static readonly ConditionalWeakTable<INode, Node> Wrappers = new ConditionalWeakTable<INode, Node>();
 
-        public ushort NodeType => throw new NotSupportedException("Aspose.Html.Dom.Node.NodeType");
-
-        public string NodeName => throw new NotSupportedException("Aspose.Html.Dom.Node.NodeName");
-
-        public string LocalName => throw new NotSupportedException("Aspose.Html.Dom.Node.LocalName");
-
-        public string NodeValue
+        internal Node(INode node)
         {
-            get => throw new NotSupportedException("Aspose.Html.Dom.Node.NodeValue");
-            set => throw new NotSupportedException("Aspose.Html.Dom.Node.NodeValue");
+            Inner = node;
+            Wrappers.AddOrUpdate(node, this);
         }
 
-        public string TextContent => throw new NotSupportedException("Aspose.Html.Dom.Node.TextContent");
+        internal INode Inner { get; }
 
-        public Node ParentNode => throw new NotSupportedException("Aspose.Html.Dom.Node.ParentNode");
+        internal static Node Wrap(INode node)
+        {
+            if (node == null)
+                return null;
+            if (Wrappers.TryGetValue(node, out var wrapper))
+                return wrapper;
 
-        public Node FirstChild => throw new NotSupportedException("Aspose.Html.Dom.Node.FirstChild");
+            switch (node)
+            {
+                case IHtmlTableElement table: return new HTMLTableElement(table);
+                case IHtmlTableRowElement row: return new HTMLTableRowElement(row);
+                case IHtmlTableCellElement cell: return new HTMLTableCellElement(cell);
+                case IHtmlScriptElement script: return new HTMLScriptElement(script);
+                case IHtmlElement html when html.LocalName == "noscript": return new HTMLNoScriptElement(html);
+                case IHtmlElement html: return new HTMLElement(html);
+                case IElement element: return new Element(element);
+                case IText text: return new Text(text);
+                case IComment comment: return new Comment(comment);
+                case IDocumentType type: return new DocumentType(type);
+                case IDocumentFragment fragment: return new DocumentFragment(fragment);
+                case IDocument document: return new Document(document);
+                default: return new Node(node);
+            }
+        }
 
-        public Node LastChild => throw new NotSupportedException("Aspose.Html.Dom.Node.LastChild");
+        public ushort NodeType => (ushort)Inner.NodeType;
 
-        public Node NextSibling => throw new NotSupportedException("Aspose.Html.Dom.Node.NextSibling");
+        /// <summary>Upper-case for HTML elements, "#text" and "#comment" for text and comments.</summary>
+        public string NodeName => Inner.NodeName;
 
-        public NodeList ChildNodes => throw new NotSupportedException("Aspose.Html.Dom.Node.ChildNodes");
+        public string LocalName => (Inner as IElement)?.LocalName;
 
-        public NamedNodeMap Attributes => throw new NotSupportedException("Aspose.Html.Dom.Node.Attributes");
+        /// <summary>Null for elements and documents; the text of text and comment nodes.</summary>
+        public string NodeValue
+        {
+            get => Inner.NodeValue;
+            set => Inner.NodeValue = value;
+        }
 
-        public Document OwnerDocument => throw new NotSupportedException("Aspose.Html.Dom.Node.OwnerDocument");
+        public string TextContent => Inner.TextContent;
 
-        public bool HasChildNodes() => throw new NotSupportedException("Aspose.Html.Dom.Node.HasChildNodes");
+        public Node ParentNode => Wrap(Inner.Parent);
 
-        public Node InsertBefore(Node node, Node child) => throw new NotSupportedException("Aspose.Html.Dom.Node.InsertBefore");
+        public Node FirstChild => Wrap(Inner.FirstChild);
 
-        public Node RemoveChild(Node child) => throw new NotSupportedException("Aspose.Html.Dom.Node.RemoveChild");
+        public Node LastChild => Wrap(Inner.LastChild);
 
-        public override string ToString() => throw new NotSupportedException("Aspose.Html.Dom.Node.ToString");
+        public Node NextSibling => Wrap(Inner.NextSibling);
+
+        public NodeList ChildNodes => new NodeList(Inner.ChildNodes);
+
+        public NamedNodeMap Attributes => Inner is IElement element ? new NamedNodeMap(element.Attributes) : null;
+
+        public Document OwnerDocument => (Document)Wrap(Inner.Owner);
+
+        public bool HasChildNodes() => Inner.HasChildNodes;
+
+        public Node InsertBefore(Node node, Node child) => Wrap(Inner.InsertBefore(node.Inner, child?.Inner));
+
+        public Node RemoveChild(Node child) => Wrap(Inner.RemoveChild(child.Inner));
+
+        /// <summary>The node's text: a comment gives its data, an element the text it holds.</summary>
+        public override string ToString() => Inner.TextContent ?? string.Empty;
     }
 
     public class Element : Node
     {
-        internal Element() { }
+        internal Element(IElement element) : base(element) { }
+
+        private IElement Self => (IElement)Inner;
 
         public string InnerHTML
         {
-            get => throw new NotSupportedException("Aspose.Html.Dom.Element.InnerHTML");
-            set => throw new NotSupportedException("Aspose.Html.Dom.Element.InnerHTML");
+            get => Self.InnerHtml;
+            set => Self.InnerHtml = value;
         }
 
-        public string OuterHTML => throw new NotSupportedException("Aspose.Html.Dom.Element.OuterHTML");
+        public string OuterHTML => Self.OuterHtml;
 
-        public string ClassName => throw new NotSupportedException("Aspose.Html.Dom.Element.ClassName");
+        public string ClassName => Self.ClassName;
 
-        public Element FirstElementChild => throw new NotSupportedException("Aspose.Html.Dom.Element.FirstElementChild");
+        public Element FirstElementChild => (Element)Wrap(Self.FirstElementChild);
 
-        public Element LastElementChild => throw new NotSupportedException("Aspose.Html.Dom.Element.LastElementChild");
+        public Element LastElementChild => (Element)Wrap(Self.LastElementChild);
 
-        public Element NextElementSibling => throw new NotSupportedException("Aspose.Html.Dom.Element.NextElementSibling");
+        public Element NextElementSibling => (Element)Wrap(Self.NextElementSibling);
 
-        public Element ParentElement => throw new NotSupportedException("Aspose.Html.Dom.Element.ParentElement");
+        public Element ParentElement => (Element)Wrap(Self.ParentElement);
     }
 
     public class Document : Node
     {
-        internal Document() { }
+        internal Document(IDocument document) : base(document) { }
 
-        public Element DocumentElement => throw new NotSupportedException("Aspose.Html.Dom.Document.DocumentElement");
+        public Element DocumentElement => (Element)Wrap(((IDocument)Inner).DocumentElement);
 
-        public DocumentType Doctype => throw new NotSupportedException("Aspose.Html.Dom.Document.Doctype");
+        public DocumentType Doctype => (DocumentType)Wrap(((IDocument)Inner).Doctype);
 
-        public DocumentFragment CreateDocumentFragment() => throw new NotSupportedException("Aspose.Html.Dom.Document.CreateDocumentFragment");
+        public DocumentFragment CreateDocumentFragment() => (DocumentFragment)Wrap(((IDocument)Inner).CreateDocumentFragment());
     }
 
     public class DocumentFragment : Node
     {
-        internal DocumentFragment() { }
+        internal DocumentFragment(IDocumentFragment fragment) : base(fragment) { }
 
+        /// <summary>Setting it parses the markup as a page: the fragment then holds html, with head and a body that holds the nodes.</summary>
         public string InnerHTML
         {
-            get => throw new NotSupportedException("Aspose.Html.Dom.DocumentFragment.InnerHTML");
-            set => throw new NotSupportedException("Aspose.Html.Dom.DocumentFragment.InnerHTML");
+            get => Inner.ToHtml();
+            set
+            {
+                var document = Inner.Owner;
+                var html = document.CreateElement("html");
+                var body = document.CreateElement("body");
+                html.AppendChild(document.CreateElement("head"));
+                html.AppendChild(body);
+                body.InnerHtml = value;
+
+                while (Inner.FirstChild != null)
+                    Inner.RemoveChild(Inner.FirstChild);
+                Inner.AppendChild(html);
+            }
         }
     }
 
     public class DocumentType : Node
     {
-        internal DocumentType() { }
+        internal DocumentType(IDocumentType type) : base(type) { }
+
+        /// <summary>The declaration as written in a page, e.g. &lt;!DOCTYPE html&gt;.</summary>
+        public override string ToString() => Inner.ToHtml();
     }
 
     public class Text : Node
     {
-        internal Text() { }
+        /// <summary>Elements whose content holds only elements, so blank text in them is never content.</summary>
+        private static readonly HashSet<string> ElementOnlyContent = new HashSet<string>
+        {
+            "html", "head", "table", "thead", "tbody", "tfoot", "tr", "colgroup", "ul", "ol", "dl", "select", "optgroup"
+        };
 
-        public bool IsElementContentWhitespace => throw new NotSupportedException("Aspose.Html.Dom.Text.IsElementContentWhitespace");
+        internal Text(IText text) : base(text) { }
+
+        /// <summary>True for blank text directly in an element whose content holds only elements.</summary>
+        public bool IsElementContentWhitespace =>
+            string.IsNullOrWhiteSpace(Inner.TextContent) && Inner.ParentElement != null && ElementOnlyContent.Contains(Inner.ParentElement.LocalName);
     }
 
     public class Comment : Node
     {
-        internal Comment() { }
+        internal Comment(IComment comment) : base(comment) { }
     }
 
     public class Attr
     {
-        internal Attr() { }
+        private readonly IAttr _attr;
 
-        public string Name => throw new NotSupportedException("Aspose.Html.Dom.Attr.Name");
+        internal Attr(IAttr attr) => _attr = attr;
 
-        public string Value => throw new NotSupportedException("Aspose.Html.Dom.Attr.Value");
+        public string Name => _attr.Name;
+
+        public string Value => _attr.Value;
     }
 
     public class NamedNodeMap : IEnumerable<Attr>
     {
-        internal NamedNodeMap() { }
+        private readonly INamedNodeMap _attributes;
 
-        public IEnumerator<Attr> GetEnumerator() => throw new NotSupportedException("Aspose.Html.Dom.NamedNodeMap.GetEnumerator");
+        internal NamedNodeMap(INamedNodeMap attributes) => _attributes = attributes;
+
+        public IEnumerator<Attr> GetEnumerator() => _attributes.Select(a => new Attr(a)).GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    /// <summary>Live list of a node's children; an index out of range gives null.</summary>
     public class NodeList
     {
-        internal NodeList() { }
+        private readonly INodeList _nodes;
 
-        public int Length => throw new NotSupportedException("Aspose.Html.Dom.NodeList.Length");
+        internal NodeList(INodeList nodes) => _nodes = nodes;
 
-        public Node this[int index] => throw new NotSupportedException("Aspose.Html.Dom.NodeList.this[int]");
+        public int Length => _nodes.Length;
+
+        public Node this[int index] => index >= 0 && index < _nodes.Length ? Node.Wrap(_nodes[index]) : null;
     }
 
+    /// <summary>Live list of elements (table rows or cells); an index out of range gives null.</summary>
     public class HTMLCollection
     {
-        internal HTMLCollection() { }
+        private readonly IReadOnlyList<IElement> _elements;
 
-        public Element this[int index] => throw new NotSupportedException("Aspose.Html.Dom.HTMLCollection.this[int]");
+        internal HTMLCollection(IReadOnlyList<IElement> elements) => _elements = elements;
+
+        public Element this[int index] => index >= 0 && index < _elements.Count ? (Element)Node.Wrap(_elements[index]) : null;
     }
 }
