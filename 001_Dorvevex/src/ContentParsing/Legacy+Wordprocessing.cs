@@ -6,6 +6,6 @@ namespace Dorvevex.ContentParsing
 		/// Integer values are explicit; keep them stable if they are stored or compared
 		/// numerically.
 		/// </summary>
-		public enum WdFramesOption { OMETTRE = -1, ADLIB = 0, FIN = 1 }
+		public enum WdFramesOption { OMETTRE = -1, ADLIB = 0, FIN = 1, NON = OMETTRE, DEFAUT = ADLIB, OUI = FIN }
 	}
 }

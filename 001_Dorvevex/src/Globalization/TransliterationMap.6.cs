@@ -130,19 +130,19 @@ namespace Dorvevex.Globalization
         map.Add('Ὦ', new char[1] { 'O' });
         map.Add('Ὧ', new char[1] { 'O' });
         map.Add('ὰ', new char[1] { 'a' });
-        map.Add('ά', new char[1] { 'a' });
+        map.Add('\u1F71', new char[1] { 'a' });
         map.Add('ὲ', new char[1] { 'e' });
-        map.Add('έ', new char[1] { 'e' });
+        map.Add('\u1F73', new char[1] { 'e' });
         map.Add('ὴ', new char[1] { 'i' });
-        map.Add('ή', new char[1] { 'i' });
+        map.Add('\u1F75', new char[1] { 'i' });
         map.Add('ὶ', new char[1] { 'i' });
-        map.Add('ί', new char[1] { 'i' });
+        map.Add('\u1F77', new char[1] { 'i' });
         map.Add('ὸ', new char[1] { 'o' });
-        map.Add('ό', new char[1] { 'o' });
+        map.Add('\u1F79', new char[1] { 'o' });
         map.Add('ὺ', new char[1] { 'u' });
-        map.Add('ύ', new char[1] { 'u' });
+        map.Add('\u1F7B', new char[1] { 'u' });
         map.Add('ὼ', new char[1] { 'o' });
-        map.Add('ώ', new char[1] { 'o' });
+        map.Add('\u1F7D', new char[1] { 'o' });
         map.Add('\u1F7E', new char[1] { ' ' });
         map.Add('\u1F7F', new char[1] { ' ' });
         map.Add('ᾀ', new char[1] { 'a' });
@@ -204,7 +204,7 @@ namespace Dorvevex.Globalization
         map.Add('Ᾰ', new char[1] { 'A' });
         map.Add('Ᾱ', new char[1] { 'A' });
         map.Add('Ὰ', new char[1] { 'A' });
-        map.Add('Ά', new char[1] { 'A' });
+        map.Add('\u1FBB', new char[1] { 'A' });
         map.Add('ᾼ', new char[1] { 'A' });
         // An empty array means the character produces nothing, not a space. Standalone spacing
         // accents are removed entirely, so a sequence such as accent plus letter reads as the
@@ -212,7 +212,7 @@ namespace Dorvevex.Globalization
         map.Add('᾽', new char[0]);
         // The key is U+1FBE, the Greek prosgegrammeni. It is a separate code point from the
         // ordinary small iota U+03B9, so only this form is dropped.
-        map.Add('ι', new char[0]);
+        map.Add('\u1FBE', new char[0]);
         map.Add('᾿', new char[0]);
         map.Add('῀', new char[0]);
         map.Add('῁', new char[0]);
@@ -223,9 +223,9 @@ namespace Dorvevex.Globalization
         map.Add('ῆ', new char[1] { 'i' });
         map.Add('ῇ', new char[1] { 'i' });
         map.Add('Ὲ', new char[1] { 'E' });
-        map.Add('Έ', new char[1] { 'E' });
+        map.Add('\u1FC9', new char[1] { 'E' });
         map.Add('Ὴ', new char[1] { 'I' });
-        map.Add('Ή', new char[1] { 'I' });
+        map.Add('\u1FCB', new char[1] { 'I' });
         map.Add('ῌ', new char[1] { 'I' });
         map.Add('῍', new char[0]);
         map.Add('῎', new char[0]);
@@ -236,7 +236,7 @@ namespace Dorvevex.Globalization
         // The key is U+1FD3 inside the Greek Extended block. It is a different code point from the
         // similar-looking U+0390 in the basic Greek block, so it does not collide with that
         // character.
-        map.Add('ΐ', new char[1] { 'i' });
+        map.Add('\u1FD3', new char[1] { 'i' });
         map.Add('\u1FD4', new char[1] { ' ' });
         map.Add('\u1FD5', new char[1] { ' ' });
         map.Add('ῖ', new char[1] { 'i' });
@@ -244,7 +244,7 @@ namespace Dorvevex.Globalization
         map.Add('Ῐ', new char[1] { 'I' });
         map.Add('Ῑ', new char[1] { 'I' });
         map.Add('Ὶ', new char[1] { 'I' });
-        map.Add('Ί', new char[1] { 'I' });
+        map.Add('\u1FDB', new char[1] { 'I' });
         map.Add('\u1FDC', new char[1] { ' ' });
         map.Add('῝', new char[0]);
         map.Add('῞', new char[0]);
@@ -252,7 +252,7 @@ namespace Dorvevex.Globalization
         map.Add('ῠ', new char[1] { 'u' });
         map.Add('ῡ', new char[1] { 'u' });
         map.Add('ῢ', new char[1] { 'u' });
-        map.Add('ΰ', new char[1] { 'u' });
+        map.Add('\u1FE3', new char[1] { 'u' });
         map.Add('ῤ', new char[1] { 'r' });
         map.Add('ῥ', new char[1] { 'r' });
         map.Add('ῦ', new char[1] { 'u' });
@@ -262,13 +262,13 @@ namespace Dorvevex.Globalization
         map.Add('Ῠ', new char[1] { ' ' });
         map.Add('Ῡ', new char[1] { ' ' });
         map.Add('Ὺ', new char[1] { ' ' });
-        map.Add('Ύ', new char[1] { ' ' });
+        map.Add('\u1FEB', new char[1] { ' ' });
         map.Add('Ῥ', new char[1] { ' ' });
         map.Add('῭', new char[0]);
-        map.Add('΅', new char[0]);
+        map.Add('\u1FEE', new char[0]);
         // The key here is U+1FEF, a Greek varia that looks like the ASCII grave accent but is a
         // distinct code point. It therefore does not conflict with a '`' key.
-        map.Add('`', new char[0]);
+        map.Add('\u1FEF', new char[0]);
         map.Add('\u1FF0', new char[1] { ' ' });
         map.Add('\u1FF1', new char[1] { ' ' });
         map.Add('ῲ', new char[1] { 'o' });
@@ -278,13 +278,13 @@ namespace Dorvevex.Globalization
         map.Add('ῶ', new char[1] { 'o' });
         map.Add('ῷ', new char[1] { 'o' });
         map.Add('Ὸ', new char[1] { 'O' });
-        map.Add('Ό', new char[1] { 'O' });
+        map.Add('\u1FF9', new char[1] { 'O' });
         map.Add('Ὼ', new char[1] { 'O' });
-        map.Add('Ώ', new char[1] { 'O' });
+        map.Add('\u1FFB', new char[1] { 'O' });
         map.Add('ῼ', new char[1] { 'O' });
         // The key is U+1FFD, the Greek oxia. It is distinct from the Latin acute accent U+00B4,
         // which it resembles, so the two keys do not collide.
-        map.Add('´', new char[0]);
+        map.Add('\u1FFD', new char[0]);
         map.Add('῾', new char[0]);
         map.Add('\u1FFF', new char[1] { ' ' });
         }
@@ -587,15 +587,15 @@ namespace Dorvevex.Globalization
             map.Add('℣', new char[1] { ' ' });
             map.Add('ℤ', new char[1] { 'Z' });
             map.Add('℥', new char[4] { ' ', 'O', 'Z', ' ' });
-            map.Add('Ω', new char[1] { ' ' });
+            map.Add('\u2126', new char[1] { ' ' });
             map.Add('℧', new char[1] { ' ' });
             map.Add('ℨ', new char[1] { ' ' });
             map.Add('℩', new char[1] { ' ' });
             // The key here is the Kelvin sign, U+212A, not the ASCII 'K'. Likewise the next key is
             // the Angstrom sign, not the Latin 'Å'. Both are separate code points that only look
             // alike, so adding them does not collide with plain Latin keys.
-            map.Add('K', new char[1] { 'K' });
-            map.Add('Å', new char[1] { 'A' });
+            map.Add('\u212A', new char[1] { 'K' });
+            map.Add('\u212B', new char[1] { 'A' });
             map.Add('ℬ', new char[1] { 'B' });
             map.Add('ℭ', new char[1] { 'C' });
             map.Add('℮', new char[1] { 'e' });

@@ -419,8 +419,8 @@ namespace Dorvevex.Globalization
 			// The ';' in this string is the Greek question mark (U+037E), not the ASCII semicolon.
 			// Plain ';' is already added by GetBasicLatinMap, and adding it again here would make
 			// Add throw.
-			const string from = "ͰͱͲͳʹ͵Ͷͷ\u0378\u0379ͺͻͼͽ;Ϳ" + // Greek and Coptic
-			                    "\u0380\u0381\u0382\u0383΄΅Ά·ΈΉΊ\u038BΌ\u038DΎΏ" +
+			const string from = "ͰͱͲͳ\u0374͵Ͷͷ\u0378\u0379ͺͻͼͽ\u037EͿ" + // Greek and Coptic
+			                    "\u0380\u0381\u0382\u0383΄΅Ά\u0387ΈΉΊ\u038BΌ\u038DΎΏ" +
 			                    "ΐΑΒΓΔΕΖΗΘΙΚΛΜΝΞΟΠΡ\u03A2ΣΤΥΦΧΩΪΫ" +
 			                    "άέήίΰαβγδεζηθικλμνξο" +
 			                    "πρςστυφχωϊϋόύώϐϑϒϓϔϕϖϘϙϜϝϞϟ" +

@@ -103,6 +103,12 @@ namespace Dorvevex.LogiTrans2
         }
 
         /// <summary>
+        /// Parses lists like "3;7;12" into {3, 7, 12}; empty entries are dropped.
+        /// </summary>
+        public static int[] SplitInts(string s, char separator)
+            => Array.ConvertAll(s.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries), i => int.Parse(i, CultureInfo.InvariantCulture));
+
+        /// <summary>
         /// Duplicates collapse and comparison is ordinal and case-sensitive; a null array throws.
         /// </summary>
         public static HashSet<string> ToHashSet(this string[] items)
@@ -118,11 +124,11 @@ namespace Dorvevex.LogiTrans2
         /// <summary>
         /// Pads to at least three digits, so 7 becomes "lt_pId007" and 1234 becomes "lt_pId1234".
         /// </summary>
-        public static string FormatBookmarkName(int pId)
+        public static string FormatBookmarkName(this int pId)
             => string.Format(CultureInfo.InvariantCulture, "lt_pId{0:D3}", pId);
         public static string GetLeftoverBookmarkName(int pId)
             => Helper.GetLeftoverBookmarkName(Helper.FormatBookmarkName(pId));
-        public static string GetLeftoverBookmarkName(string bookmark)
+        public static string GetLeftoverBookmarkName(this string bookmark)
             => (bookmark + "_leftovers");
     }
 }

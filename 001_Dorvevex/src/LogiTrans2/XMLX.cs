@@ -7,7 +7,6 @@ using System.Xml;
 
 using Dorvevex.Text.Segmentation;
 using Dorvevex.IO.Bitext;
-using Dorvevex.Text;
 using Dorvevex.Globalization;
 
 namespace Dorvevex.LogiTrans2
@@ -706,7 +705,7 @@ namespace Dorvevex.LogiTrans2
 						// Each match's text is added as a new segment of the reference document,
 						// its id being the document's current count, so 12 existing entries give
 						// id 12.
-						var segment = new Segment(refSeg.Document.Queriables.Count, refSrc, refTgt, refSeg.Document.Lang, refSeg.Document.TgtLang, new FormatSpan[0], new FormatSpan[0]);
+						var segment = new Dorvevex.IO.Bitext.Segment(refSeg.Document.Queriables.Count, refSrc, refTgt, refSeg.Document.Lang, refSeg.Document.TgtLang, new FormatSpan[0], new FormatSpan[0]);
 						((RefDoc)refSeg.Document).AddSegment(segment);
 						// Built from this segment's spans at this moment, which are still empty;
 						// span marks come later.

@@ -239,7 +239,7 @@ namespace Dorvevex.IO.Bitext
             var matches = _tagRegEx.Matches(data);
             List<FormatCode> formatCodes = new List<FormatCode>(matches.Count);//smarter init
             int copyStart = 0;
-            foreach (Match m in matches)
+            foreach (System.Text.RegularExpressions.Match m in matches)
             {
                 temp.Append(data.Substring(copyStart, m.Index - copyStart));
                 formatCodes.Add(new FormatCode(temp.Length, data.Substring(m.Index, m.Length)));

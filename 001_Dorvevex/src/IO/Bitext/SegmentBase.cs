@@ -243,7 +243,7 @@ namespace Dorvevex.IO.Bitext
 			if (method == ParseMethod.Tmx)
 			{
 				string _tagName;
-				foreach (Match tag in tags)
+				foreach (System.Text.RegularExpressions.Match tag in tags)
 				{
                     int spaceIndex = tag.Groups[1].Captures[0].Value.IndexOf(' ');
                     if (spaceIndex > -1)
@@ -340,7 +340,7 @@ namespace Dorvevex.IO.Bitext
 			int overallPos = 0;
 			for (int i = 0; i < tags.Count; i++)
 			{
-				Match tag = tags[i];
+				System.Text.RegularExpressions.Match tag = tags[i];
 
 				result.Append(_unformatRx.Replace(data.Substring(overallPos, tag.Index - overallPos), @"<$1>"));
 
@@ -435,7 +435,8 @@ namespace Dorvevex.IO.Bitext
 		public enum ParseMethod
 		{
 			LogiTerm,
-			Tmx
+			Tmx,
+			ChartedText = LogiTerm
 		}
 	}
 }

@@ -1,10 +1,11 @@
-using Dorvevex.PosTagger;
 using Dorvevex.IO.Bitext;
 using Dorvevex.Globalization;
 using System.Collections.Generic;
 
 namespace Dorvevex.LogiTrans2.Sentences
 {
+	using Segment = Dorvevex.IO.Bitext.Segment;
+
 	internal class RefDoc : IReferenceDocument, IDocument
 	{
 		Dictionary<int, Segment> _btSegs;

@@ -288,7 +288,7 @@ namespace Dorvevex.LogiTrans2.Sentences
 			StringBuilder sb = new StringBuilder();
 			// Matches come in text order, so a closer pairs with the innermost open opener, as
 			// with brackets.
-			foreach (Match match in _oldSchoolMarkerRegex.Matches(markedText))
+			foreach (System.Text.RegularExpressions.Match match in _oldSchoolMarkerRegex.Matches(markedText))
 			{
 				sb.Append(markedText.Substring(pos, match.Index - pos));
 
@@ -397,7 +397,7 @@ namespace Dorvevex.LogiTrans2.Sentences
 			_queriableWordCount = 0;
 
 			List<Coordinate> tokenCoords = new List<Coordinate>();
-			foreach (Match m in _wordsInPhraseRegex.Matches(_text))
+			foreach (System.Text.RegularExpressions.Match m in _wordsInPhraseRegex.Matches(_text))
 			{
 				tokenCoords.Add(new Coordinate(m.Index, m.Length));
 			}

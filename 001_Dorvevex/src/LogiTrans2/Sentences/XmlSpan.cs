@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Globalization;
+using Dorvevex.ContentParsing;
 
 namespace Dorvevex.LogiTrans2.Sentences
 {
