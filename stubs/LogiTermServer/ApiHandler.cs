@@ -85,8 +85,11 @@ namespace LogiTermServer
                     case "UserLogin":
                         return Wrap(Child(request, "Username").Length > 0 && Child(request, "Password").Length > 0 ? "OK" : "ERR");
                     default:
-                        // Any other request is answered with what it sent, or OK when it sent nothing.
-                        return Wrap(request == null || request.InnerXml.Length == 0 ? "OK" : request.InnerXml);
+                        // Any other request is answered with what it sent; when it sent nothing, a
+                        // Get request gets an empty answer and any other OK.
+                        if (request != null && request.InnerXml.Length > 0)
+                            return Wrap(request.InnerXml);
+                        return Wrap(type.StartsWith("Get", StringComparison.Ordinal) ? "" : "OK");
                 }
             }
             catch (KeyNotFoundException ex)
