@@ -18,8 +18,10 @@ namespace Aspose.Words
         internal ProtectionType _protection = ProtectionType.NoProtection;
         internal bool _removeMacros;
 
+        public Document() => InitBlank();
+
         /// <summary>A blank document: one section whose body holds one empty paragraph, in Times New Roman 12 pt.</summary>
-        public Document()
+        internal void InitBlank()
         {
             _newStyles = new W.Styles(new W.DocDefaults(
                 new W.RunPropertiesDefault(new W.RunPropertiesBaseStyle(

@@ -346,17 +346,25 @@ namespace Aspose.Words
     public class Bookmark
     {
         readonly Node _root;
+        BookmarkEnd _end;
         internal Bookmark(Node root, BookmarkStart start) { _root = root; BookmarkStart = start; }
         public string Name => BookmarkStart.Name;
         public BookmarkStart BookmarkStart { get; }
+
+        /// <summary>The end of the same name: looked for after the start first, then anywhere in the range.</summary>
         public BookmarkEnd BookmarkEnd
         {
             get
             {
-                var all = _root is CompositeNode c ? c.Descendants() : Enumerable.Empty<Node>();
-                return all.OfType<BookmarkEnd>().FirstOrDefault(e => string.Equals(e.Name, Name, StringComparison.OrdinalIgnoreCase));
+                if (_end != null && _end.ParentNode != null && Matches(_end)) return _end;
+                _end = null;
+                for (Node n = BookmarkStart.NextInOrder(); n != null && _end == null; n = n.NextInOrder())
+                    if (n is BookmarkEnd e && Matches(e)) _end = e;
+                return _end ??= BookmarkCollection.Nodes(_root).OfType<BookmarkEnd>().FirstOrDefault(Matches);
             }
         }
+
+        bool Matches(BookmarkEnd e) => string.Equals(e.Name, Name, StringComparison.OrdinalIgnoreCase);
         public void Remove() { BookmarkEnd?.Remove(); BookmarkStart.Remove(); }
     }
 
@@ -365,10 +373,17 @@ namespace Aspose.Words
     {
         readonly Node _root;
         internal BookmarkCollection(Node root) { _root = root; }
-        List<Bookmark> Items => (_root is CompositeNode c ? c.Descendants() : Enumerable.Empty<Node>())
-            .OfType<BookmarkStart>().Select(s => new Bookmark(_root, s)).ToList();
+        internal static IEnumerable<Node> Nodes(Node root) => root is CompositeNode c ? c.Descendants() : Enumerable.Empty<Node>();
+        List<Bookmark> Items => Nodes(_root).OfType<BookmarkStart>().Select(s => new Bookmark(_root, s)).ToList();
         public int Count => Items.Count;
-        public Bookmark this[string name] => Items.FirstOrDefault(b => string.Equals(b.Name, name, StringComparison.OrdinalIgnoreCase));
+        public Bookmark this[string name]
+        {
+            get
+            {
+                var start = Nodes(_root).OfType<BookmarkStart>().FirstOrDefault(b => string.Equals(b.Name, name, StringComparison.OrdinalIgnoreCase));
+                return start == null ? null : new Bookmark(_root, start);
+            }
+        }
         public Bookmark this[int index] { get { var items = Items; return index >= 0 && index < items.Count ? items[index] : null; } }
         public void Remove(Bookmark bookmark) => bookmark.Remove();
         public IEnumerator<Bookmark> GetEnumerator() => Items.GetEnumerator();
