@@ -73,14 +73,18 @@ namespace Aspose.Words
         public void RemoveSmartTags() { }   // smart tags are unwrapped when a document is loaded
         public void RemoveMacros() => _removeMacros = true;
 
-        /// <summary>Saves as .docx, .docm, .dotx or .dotm by the file's extension; other formats are not written by the stand-in.</summary>
+        /// <summary>Saves by the file's extension: the .docx family, plain text or simple RTF; other formats are not written by the stand-in.</summary>
         public void Save(string fileName)
         {
             string ext = Path.GetExtension(fileName).ToLowerInvariant();
             if (ext is ".docx" or ".docm" or ".dotx" or ".dotm")
                 File.WriteAllBytes(fileName, DocxWriter.Write(this, ext));
+            else if (ext == ".txt")
+                File.WriteAllText(fileName, TextExport.Text(this), new UTF8Encoding(true));
+            else if (ext == ".rtf")
+                File.WriteAllText(fileName, TextExport.Rtf(this), Encoding.ASCII);
             else
-                throw new NotSupportedException($"Saving as {ext} is not supported: the Aspose.Words stand-in writes .docx/.docm/.dotx/.dotm only"
+                throw new NotSupportedException($"Saving as {ext} is not supported: the Aspose.Words stand-in writes .docx/.docm/.dotx/.dotm, .txt and .rtf only"
                     + (ext == ".pdf" ? " (PDF needs a page layout engine)." : "."));
         }
 
