@@ -24,7 +24,7 @@ namespace Aspose.Words
         {
             _get = () => run._rPr;
             _create = () => run._rPr ??= new W.RunProperties();
-            _paragraph = run.ParentNode as Paragraph;
+            for (Node n = run.ParentNode; n != null && _paragraph == null; n = n.ParentNode) _paragraph = n as Paragraph;
             _doc = run.Document;
         }
 
