@@ -7,6 +7,7 @@ using System.Xml;
 
 using Dorvevex.Text.Segmentation;
 using Dorvevex.IO.Bitext;
+using Dorvevex.Text;
 using Dorvevex.Globalization;
 
 namespace Dorvevex.LogiTrans2
