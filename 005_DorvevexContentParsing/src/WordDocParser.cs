@@ -1090,6 +1090,8 @@ namespace Dorvevex.ContentParsing
         protected internal enum SectionTreatment
         {
             InFlow,
+            // Simple is visiting in the flow: nothing is gathered.
+            Simple = InFlow,
             AtEnd,
             Supress
         }

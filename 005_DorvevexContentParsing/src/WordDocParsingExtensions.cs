@@ -2,7 +2,6 @@ using Aspose.Words;
 using System;
 using System.Collections.Generic;
 using Dorvevex.Globalization;
-using Dorvevex.LogiTrans2.DocumentUtils;
 using Dorvevex.LogiTrans2.Sentences;
 
 namespace Dorvevex.ContentParsing

@@ -10,9 +10,7 @@ using System.Text;
 using Dorvevex.Globalization;
 using Dorvevex.LogiTrans2.Sentences;
 using System.Text.RegularExpressions;
-using Dorvevex.Utilities.Strings;
 using Aspose.Words.Tables;
-using Dorvevex.LogiTrans2.DocumentUtils;
 
 namespace Dorvevex.ContentParsing
 {

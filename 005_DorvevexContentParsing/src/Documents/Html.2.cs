@@ -192,7 +192,7 @@ namespace Dorvevex.ContentParsing.Documents
             }
             else if (node.NodeType == Node.COMMENT_NODE)
                 handleMarkup?.Invoke($"<!-- {node} -->");
-            else if (node.NodeType == Node.TEXT_NODE && !((Text)node).IsElementContentWhitespace)
+            else if (node.NodeType == Node.TEXT_NODE && !((Aspose.Html.Dom.Text)node).IsElementContentWhitespace)
                 handleText?.Invoke(FixWhiteSpace(node.TextContent));
 
             string GetMarkupStart()

@@ -1,7 +1,6 @@
 using Aspose.Pdf;
 using Aspose.Pdf.Text;
 using Aspose.Words;
-using Dorvevex.ContentParsing.Extensions;
 using Dorvevex.Globalization;
 using Dorvevex.IO;
 using Dorvevex.LogiTrans2;

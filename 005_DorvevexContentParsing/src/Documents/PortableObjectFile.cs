@@ -1,5 +1,4 @@
 using Dorvevex.Globalization;
-using Dorvevex.IO;
 using Dorvevex.LogiTrans2;
 using Dorvevex.LogiTrans2.Sentences;
 using Dorvevex.Text.Segmentation;
@@ -287,6 +286,15 @@ namespace Dorvevex.ContentParsing.Documents
             var i = line.IndexOf('"') + 1;
             var j = line.LastIndexOf('"');
             return Regex.Unescape(line.Substring(i, j - i));
+        }
+
+        /// <summary>
+        /// The reverse of GetQuoted's decoding: the text as written between the quotes of a PO
+        /// string.
+        /// </summary>
+        private static string Unescape(this string msg)
+        {
+            return msg.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\t", "\\t").Replace("\r", "\\r").Replace("\n", "\\n");
         }
 
         internal static string ToPoString(this string msg)

@@ -7,7 +7,6 @@ using Dorvevex.LogiTrans2;
 using Dorvevex.LogiTrans2.Sentences;
 using Dorvevex.Text;
 using Dorvevex.Text.Segmentation;
-using TxStrippers.Xml;
 
 namespace Dorvevex.ContentParsing.Documents
 {

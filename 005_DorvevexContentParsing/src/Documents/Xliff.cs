@@ -12,7 +12,6 @@ using Dorvevex.Globalization;
 using Dorvevex.LogiTrans2;
 using Dorvevex.LogiTrans2.Sentences;
 using Dorvevex.Text.Segmentation;
-using TxStrippers.Xml;
 
 namespace Dorvevex.ContentParsing.Documents
 {

@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using Dorvevex.ContentParsing;
 using Dorvevex.ContentParsing.Custom.InDesign;
-using Dorvevex.ContentParsing.Custom.Word;
 using Dorvevex.LogiTrans2;
 using Dorvevex.LogiTrans2.Sentences;
 using Dorvevex.Text.Segmentation;
