@@ -31,6 +31,10 @@ namespace Dorvevex.ContentParsing.Documents
             {
                 ParsePoFile(stream, l => {}, (msgid, msgid_p, msgstr) =>
                 {
+                    // The header record (empty msgid) holds metadata, not text.
+                    if (msgid.Length == 0)
+                        return;
+
                     if (msgstr[0].Length == 0 || msgid == msgstr[0])
                         handleText?.Invoke(TaggedText.Parse(msgid, TaggedTextParsingTool.Html).Text);
                     else handleText?.Invoke(TaggedText.Parse(msgstr[0], TaggedTextParsingTool.Html).Text);

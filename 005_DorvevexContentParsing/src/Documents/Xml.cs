@@ -190,7 +190,9 @@ namespace Dorvevex.ContentParsing.Documents
                 }
                 else if (_alternativeRules != null) 
                 {
-                    ret = _alternativeRules[name];
+                    // A name the guesser never records (whitespace, processing instruction) is
+                    // ignored.
+                    _alternativeRules.TryGetValue(name, out ret);
                 }
                 else
                 {
@@ -198,7 +200,7 @@ namespace Dorvevex.ContentParsing.Documents
                     // runs once and its result is reused for later lookups. The stream must still
                     // be open and rewound here.
                     _alternativeRules = XmlRuleSetGuesser.DetermineTagTypes(_xmlFileStream, _includeCDATA);
-                    ret = _alternativeRules[name];
+                    _alternativeRules.TryGetValue(name, out ret);
                 }
                 return ret;
             }

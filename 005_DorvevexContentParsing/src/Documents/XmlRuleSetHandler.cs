@@ -16,7 +16,7 @@ namespace Dorvevex.ContentParsing.Documents
             var masterFile = Path.Combine(userDir, xmlRulesetsDir, "master.txt");
             if (File.Exists(masterFile))
             {
-                var master = File.ReadAllText(masterFile);
+                var master = File.ReadAllText(masterFile).Trim();
                 if (master.EndsWith(".json"))
                 {
                     master = Path.GetFileNameWithoutExtension(master);
