@@ -12,18 +12,18 @@ namespace Dorvevex.Tests.ContentParsing
     /// </summary>
     public class GetTextTests
     {
-        static readonly string Folder = Directory.CreateTempSubdirectory().FullName;
+        internal static readonly string Folder = Directory.CreateTempSubdirectory().FullName;
 
-        static string Write(string name, string text) => Write(name, Encoding.UTF8.GetBytes(text));
+        internal static string Write(string name, string text) => Write(name, Encoding.UTF8.GetBytes(text));
 
-        static string Write(string name, byte[] data)
+        internal static string Write(string name, byte[] data)
         {
             var path = Path.Combine(Folder, name);
             File.WriteAllBytes(path, data);
             return path;
         }
 
-        static string GetText(string inPath)
+        internal static string GetText(string inPath)
         {
             var outPath = inPath + ".out.txt";
             var result = Run("/in=" + inPath, "/out=" + outPath);
@@ -31,7 +31,7 @@ namespace Dorvevex.Tests.ContentParsing
             return File.ReadAllText(outPath).Replace("\r\n", "\n");
         }
 
-        static (int ExitCode, string Out, string Error) Run(params string[] args)
+        internal static (int ExitCode, string Out, string Error) Run(params string[] args)
         {
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
             {
