@@ -353,9 +353,7 @@ namespace Dorvevex.TranslationSpotting
                 if (i == this.config.topNgramListLength) {
                     break;
                 }
-                // The ngram is padded with spaces to match the format of the stop-word list
-                // entries.
-                string qfrac = " " + ngramsSorted[i].Key + " ";
+                string qfrac = ngramsSorted[i].Key;
                 bool aStopWord = swScrubber.stopwords.wordsList.Contains(qfrac);
                 if (ngramsSorted[i].Key.Length > 2 && !aStopWord) {
                     topNgrams.Add(ngramsSorted[i].Key);
@@ -986,7 +984,7 @@ namespace Dorvevex.TranslationSpotting
                     if (nombre.IsMatch(sourceTerm))
                     {
                         targetSentencesWithSpottings[z] = Regex.Replace(targetSentencesWithSpottings[z], @"<b>(\D+)</b>", "$1");
-                        targetSentencesWithSpottings[z] = Regex.Replace(targetSentencesWithSpottings[z], sourceTerm, "<b>" + sourceTerm + "</b>");
+                        targetSentencesWithSpottings[z] = Regex.Replace(targetSentencesWithSpottings[z], Regex.Escape(sourceTerm), "<b>" + sourceTerm + "</b>");
                     }
                     // These swaps move tags outward so that a highlight never splits a word: a
                     // letter run right after a closing tag or right before an opening tag is

@@ -43,7 +43,9 @@ namespace Dorvevex.TranslationSpotting
                                     stemmingPolicy = this.stemmingPolicy, 
                                     topNgramListLength = this.topNgramListLength,
                                     ngramScoreAggregationPolicy = this.ngramScoreAggregationPolicy,
-                                    minSentences = this.minSentences };
+                                    minSentences = this.minSentences,
+                                    forbidNgramsThatDoNotContainAnyAlphabeticCharacters = this.forbidNgramsThatDoNotContainAnyAlphabeticCharacters,
+                                    forbidTrailingAndTailingStopwordsInNgrams = this.forbidTrailingAndTailingStopwordsInNgrams };
             return newConfig;
         }
 

@@ -77,6 +77,8 @@ namespace Dorvevex.TranslationSpotting
 
         public void InterpretLangPairOption(string langPair)
         {
+            string[] langs = langPair.Split(',');
+            _langPair = new Tuple<string, string>(langs[0].Trim(), langs[1].Trim());
         }
 
         public void InterpretSentencesFilesOption(string fPath)
@@ -185,10 +187,10 @@ OPTIONS
    --langPair=source,target
         The source and target language of the sentence files (ex: 'en,fr')
 
-   --sentenceFiles=filepath
+   --sentencesFiles=filepath
         This is the 'root' path for all the input and output files. The 
         input files containing source and target language sentences will
-        be obtained by appending the language code to this path (ex: '.en').
+        be obtained by appending the language code and '.in' (ex: '.en.in').
         The output files will be obtained by appending the language code 
         and '.out' (ex: '.en.out')
 ";

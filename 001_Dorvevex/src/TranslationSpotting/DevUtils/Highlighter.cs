@@ -33,6 +33,9 @@ namespace Dorvevex.TranslationSpotting.DevUtils
 			Tracer.trace("Highlighted.Highlight", "stringToHighlight='" + stringToHighlight + "', text='" + text + "'");
 			string withHighlights = text;
 			string replaceBlanksPattern = @"\s+";
+			// Regex characters in the term, such as the + of "C++", are matched as they are; only
+			// blanks and the * wildcard keep a meaning.
+			stringToHighlight = System.Text.RegularExpressions.Regex.Replace(stringToHighlight, @"[^\s*]+", word => System.Text.RegularExpressions.Regex.Escape(word.Value));
 			// Each whitespace run in the term matches any run of non-word characters or tags, so
 			// "new york" also matches "new, york".
 			string replaceBlanksWith = @"(\W|" + this.openingTag + "|" + this.closingTag + ")+";

@@ -20,9 +20,9 @@ namespace Dorvevex.TranslationSpotting.DevUtils
 		public static string[] SplitIntoWords(string inputString)
 		{
             List<string> words = new List<string>(Regex.Split(inputString, "\\W+"));
-            // List.Remove drops only the first empty entry, such as the one Regex.Split yields for
-            // a leading separator: ", hi" gives ["", "hi"], then ["hi"].
-            words.Remove("");
+            // Regex.Split yields an empty entry for a leading or trailing separator: "« hi »"
+            // gives ["", "hi", ""], then ["hi"].
+            words.RemoveAll(word => word == "");
             return words.ToArray();
         }
 
