@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Dorvevex.LogiTrans2;
 using Dorvevex.Text.Segmentation;
 using Xunit;
@@ -44,6 +45,19 @@ namespace Dorvevex.Tests.LogiTrans2
             var streamed = LogiTransDataX.LoadXmlFile(path);
             Assert.Equal("Au revoir.", streamed.Segments.Single(s => s.PId == 2).AppliedText.Data);
             Assert.Equal("Bonjour grand monde.", streamed.Segments.Single(s => s.PId == 1).AppliedText.Data);
+        }
+
+        [Fact]
+        public void TmxExportHoldsTheAppliedTextsAndTheMatchesOnce()
+        {
+            var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "doc.ltx");
+            File.WriteAllText(path, Ltx);
+
+            LogiTransData.LoadXml(path).OutputAsTmx(path + ".tmx");
+
+            var units = XDocument.Load(path + ".tmx").Descendants("tu")
+                .Select(tu => string.Join(" = ", tu.Descendants("seg").Select(seg => seg.Value)));
+            Assert.Equal(new[] { "Hello world. = Bonjour grand monde.", "Hello big world. = Bonjour grand monde." }, units);
         }
     }
 }

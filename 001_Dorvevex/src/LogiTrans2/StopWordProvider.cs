@@ -107,15 +107,15 @@ namespace Dorvevex.LogiTrans2
         }
 
         /// <summary>
-        /// Format is one language per CRLF-terminated line, "code:word;word;...". Bare LF line
-        /// endings are not split, so such a file reads as a single line.
+        /// Format is one language per line (CRLF or LF), "code:word;word;...". Blanks around a word
+        /// are dropped.
         /// </summary>
         private void LoadStopWords(string data)
         {
             _stopWordHashDics = new Dictionary<string, Dictionary<int, string>>();
             _stopWordLists = new Dictionary<string, string[]>();
 
-            foreach (string line in data.Split(new string[] { "\r\n" }, StringSplitOptions.None))
+            foreach (string line in data.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None))
             {
                 // Empty lines, such as the one after a trailing CRLF, are skipped.
                 if (line.Length > 0)
@@ -123,7 +123,7 @@ namespace Dorvevex.LogiTrans2
                     // A non-empty line without ':' makes parts[1] throw IndexOutOfRangeException.
                     string[] parts = line.Split(':');
                     string lang = parts[0];
-                    string[] stopwords = parts[1].Split(';');
+                    string[] stopwords = parts[1].Split(';', StringSplitOptions.TrimEntries);
 
                     // A language code repeated on a second line makes Add throw ArgumentException.
                     _stopWordLists.Add(lang, stopwords);
@@ -142,8 +142,7 @@ namespace Dorvevex.LogiTrans2
 
         static private StopWordProvider _default;
         /// <summary>
-        /// The Arabic line separates words with " ; ", so each of those entries keeps its
-        /// surrounding spaces.
+        /// The Arabic line separates words with " ; "; the blanks are dropped on loading.
         /// </summary>
         private const string _defaultStopWords =
             "eng:a;an;and;as;at;by;for;from;in;is;it;of;or;on;than;that;the;then;to;so;vs;which;not;with;this;are;all;will;have;its;they;our;was;would;i;am;his\r\n" +
