@@ -206,6 +206,9 @@ namespace Dorvevex.ContentParsing
 			if (t.Success)
 			{
 				var type = t.Groups[1].Value.ToLowerInvariant();
+				// "x-html-strong" and the like name the HTML element.
+				var style = GetStyleFromName(type.StartsWith("x-html-", StringComparison.Ordinal) ? type.Substring(7) : type);
+				if (style != SpanStyle.Undetermined) return style;
 				if (type.Contains("bold")) return SpanStyle.Bold;
 				if (type.Contains("italic")) return SpanStyle.Italic;
 				if (type.Contains("underline") || type.Contains("ulined")) return SpanStyle.Underlined;

@@ -202,7 +202,7 @@ namespace Dorvevex.ContentParsing
 						// A start immediately followed by whitespace and its end becomes a single
 						// placeholder carrying the raw whitespace, and the separate start marker
 						// is dropped.
-						if (_wsBuffer.Length > 0 && ReferenceEquals(startMarker, _lastStart))
+						if (_wsBuffer.Length > 0 && ReferenceEquals(startMarker, _lastStart) && startMarker.Position == _text.Length)
 						{
 							newMarker = new CombinedSpanMarker(startMarker, _wsBuffer, newMarker);
 							_markers[startMarker.Position].Remove(startMarker);
@@ -212,7 +212,8 @@ namespace Dorvevex.ContentParsing
 						else
 						{
 							FlushWsBuffer();
-							_spanNdx.Add(startMarker, FormatSpan.CreateSpan(_id++, startMarker, newMarker, newMarker.GetStyle(), 0));
+							newMarker = _newMarkerHandler(_text.Length, tag);
+							_spanNdx.Add(startMarker, FormatSpan.CreateSpan(_id++, startMarker, newMarker, startMarker.GetStyle(), 0));
 						}
 						if (_lineBreakingTagEvaluator(startMarker, newMarker))
 							_text.Append('\n');
@@ -220,6 +221,7 @@ namespace Dorvevex.ContentParsing
 					else
 					{
 						FlushWsBuffer();
+						newMarker = _newMarkerHandler(_text.Length, tag);
 						_spanNdx.Add(newMarker, FormatSpan.CreateSpan(_id++, new OutOfScopeMarker(0, newMarker), newMarker, newMarker.GetStyle(), 0));
 						if (_lineBreakingTagEvaluator(null, newMarker))
 							_text.Append('\n');
@@ -228,6 +230,7 @@ namespace Dorvevex.ContentParsing
 				else if (newMarker.IsZeroLenField)
 				{
 					FlushWsBuffer();
+					newMarker = _newMarkerHandler(_text.Length, tag);
 					_spanNdx.Add(newMarker, FormatSpan.CreatePlaceholder(_id++, newMarker, newMarker.GetStyle()));
 					if (_lineBreakingTagEvaluator(newMarker, null))
 						_text.Append('\n');

@@ -86,8 +86,11 @@ namespace Dorvevex.ContentParsing
 			{
 				return "/";
 			}
-			// Reads characters after '<' without bounds checks; a '<' among the last characters of
-			// the text can throw.
+			// A '<' among the last two characters cannot open a tag with a name to look at.
+			if (charNdx + 2 >= text.Length)
+			{
+				return "";
+			}
 			if (text[charNdx + 1] == 'p')
 			{
 				return "/ph";
@@ -117,7 +120,7 @@ namespace Dorvevex.ContentParsing
 
 		private static string GetGenericEndFlag(string text, int charNdx)
 		{
-			if (text[charNdx + 1] == '!' && text[charNdx + 2] == '-' && text[charNdx + 3] == '-')
+			if (text.AsSpan(charNdx + 1).StartsWith("!--"))
 			{
 				return "--";
 			}

@@ -38,6 +38,8 @@ namespace Dorvevex.ContentParsing
 			// Disables external resolution, so DTDs and external entities are not fetched during
 			// load.
 			xDoc.XmlResolver = null;
+			// Keeps a space that stands alone between two inline elements, as in "<g>a</g> <g>b</g>".
+			xDoc.PreserveWhitespace = true;
 			xDoc.Load(inputFile);
 			List<XmlNode> fNodes = new List<XmlNode>();
 			List<XliffTransUnit> result = new List<XliffTransUnit>();
@@ -80,9 +82,8 @@ namespace Dorvevex.ContentParsing
 
 		public static XmlNode GetBodyNode(XmlNode fileNode)
 		{
-			// The body is expected as the first or second child; anything else, such as a comment
-			// or whitespace node first, picks a wrong node.
-			return fileNode.FirstChild.Name == "body" ? fileNode.FirstChild : fileNode.FirstChild.NextSibling;
+			// Whitespace, comments and the header may stand before the body.
+			return fileNode["body"];
 		}
 
 		public static (TaggedText srcTT, TaggedText tgtTT) ProcessUnit(XliffTransUnit unit)
