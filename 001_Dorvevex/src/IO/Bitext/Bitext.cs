@@ -276,18 +276,19 @@ namespace Dorvevex.IO.Bitext
             int tag2Pos = SeekTag(content, cutPos);
             // A one-letter tag such as "<i>" directly before the target language tag belongs to
             // the target text. It is removed from the source slice and put in front of the target
-            // text. The source slice still ends at tag2Pos, so that tag also stays at the end of
-            // the source text.
+            // text.
+            int srcDataEnd = tag2Pos;
             if (content[tag2Pos - 1] == '>' && content[tag2Pos - 3] == '<')
             {
                 rPrefix = string.Format("<{0}>", content[tag2Pos - 2]);
+                srcDataEnd = tag2Pos - 3;
             }
             string srcLang = content.Substring(tag1Pos + 1, 3).ToLower(System.Globalization.CultureInfo.InvariantCulture);
             string tgtLang = content.Substring(tag2Pos + 1, 3).ToLower(System.Globalization.CultureInfo.InvariantCulture);
 
             int srcDataStart = tag1Pos + 5;
             // Tabs are turned into spaces so the text cannot break the tab-separated export.
-            string srcContent = lPrefix + content.Substring(srcDataStart, tag2Pos - srcDataStart).Trim().Replace('\t',' ');
+            string srcContent = lPrefix + content.Substring(srcDataStart, srcDataEnd - srcDataStart).Trim().Replace('\t',' ');
             int tgtDataStart = tag2Pos + 5;
             string tgtContent = rPrefix + content.Substring(tgtDataStart, content.Length - tgtDataStart).Trim().Replace('\t',' ');
             return new RawSegment(srcLang, tgtLang, srcContent, tgtContent);

@@ -257,7 +257,7 @@ namespace Dorvevex.IO.Bitext {
 		/// </summary>
 		protected void FromTmxSegmentCodes() {
 			foreach(var seg in _segments) {
-				seg.TmxifyFormatCodes();
+				seg.FromTmxFormatCodes();
 			}
 		}
 		private static DateTimeFormatInfo _defaultDTFormat = new CultureInfo("en-US", false).DateTimeFormat;

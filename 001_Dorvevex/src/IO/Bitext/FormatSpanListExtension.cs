@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
 using Dorvevex.LogiTrans2.Sentences;
 
 namespace Dorvevex.IO.Bitext
@@ -60,19 +63,35 @@ namespace Dorvevex.IO.Bitext
 		}
 
         /// <summary>
-        /// Each span adds an opening and a closing code. They are sorted because GetMarkup needs
-        /// positions in ascending order.
+        /// Each span adds an opening and a closing code, a placeholder only its one code, and an
+        /// out-of-scope marker none. They are sorted because GetMarkup needs positions in
+        /// ascending order; at one position closings come first, the last opened first, then the
+        /// openings in span order.
         /// </summary>
         public static IReadOnlyList<FormatCode> ToFormatCodeCollection(this IReadOnlyList<FormatSpan> spans)
         {
-            var formatCodes = new List<FormatCode>();
-            foreach (var span in spans)
+            var formatCodes = new List<(FormatCode Code, int Order)>();
+            for (int i = 0; i < spans.Count; i++)
             {
-                formatCodes.Add(new FormatCode(span.Coordinate.Start, span.StartMark.Tag));
-                formatCodes.Add(new FormatCode(span.Coordinate.End, span.EndMark.Tag));
+                var span = spans[i];
+                if (!(span.StartMark is OutOfScopeMarker))
+                    formatCodes.Add((new FormatCode(span.Coordinate.Start, span.StartMark.Tag), i));
+                if (!span.IsPlaceholder && !(span.EndMark is OutOfScopeMarker))
+                    formatCodes.Add((new FormatCode(span.Coordinate.End, span.EndMark.Tag), -i - 1));
             }
-            formatCodes.Sort();
-            return formatCodes;
+            return formatCodes.OrderBy(c => c.Code.Position).ThenBy(c => c.Order).Select(c => c.Code).ToList();
+        }
+
+        private static readonly Regex _tmxBiuRx = new Regex(@"^<(?:bpt|ept|ph|it)\b[^>]*>(</?[biu]>)</\w+>$", RegexOptions.IgnoreCase);
+
+        /// <summary>
+        /// Reverses ToTmxCodes: each code becomes the b, i or u tag that its TMX element holds;
+        /// codes that hold no such tag are dropped.
+        /// </summary>
+        public static IReadOnlyList<FormatCode> FromTmxCodes(this IReadOnlyList<FormatCode> codes)
+        {
+            return codes.Select(c => new FormatCode(c.Position, _tmxBiuRx.Match(WebUtility.HtmlDecode(c.Data)).Groups[1].Value))
+                .Where(c => c.Data.Length > 0).ToList();
         }
 	}
 }

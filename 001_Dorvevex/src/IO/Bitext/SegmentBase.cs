@@ -96,6 +96,18 @@ namespace Dorvevex.IO.Bitext
 				_isTmxCodes = true;
 			}
 		}
+		/// <summary>
+		/// Undoes TmxifyFormatCodes, so that TMX segments can be written as XML or HTML bitext.
+		/// </summary>
+		public void FromTmxFormatCodes()
+		{
+			if (_isTmxCodes)
+			{
+				SrcCodeInserts = SrcCodeInserts.FromTmxCodes();
+				TgtCodeInserts = TgtCodeInserts.FromTmxCodes();
+				_isTmxCodes = false;
+			}
+		}
 		public IReadOnlyList<FormatSpan> SrcSpans { get; protected set; } = new List<FormatSpan>();
 
 		protected List<FormatSpan> _tgtSpans = new List<FormatSpan>();
@@ -239,7 +251,7 @@ namespace Dorvevex.IO.Bitext
 		/// </summary>
 		public static FormattedText ParseSegData(ParseMethod method, string data)
 		{
-			var tags = _tagRegEx.Matches(data);
+			var tags = (method == ParseMethod.Tmx ? _tmxTagRegEx : _tagRegEx).Matches(data);
 			if (method == ParseMethod.Tmx)
 			{
 				string _tagName;
@@ -276,6 +288,8 @@ namespace Dorvevex.IO.Bitext
         }
 
         static Regex _tagRegEx = new Regex(@"</?[biu]>", RegexOptions.IgnoreCase);
+        // Group 1 is the element name with its attributes, without the slashes.
+        static Regex _tmxTagRegEx = new Regex(@"</?([^<>]+?)/?>");
         /// <summary>
         /// Codes must be in ascending Position order and within the text length, or Substring
         /// throws. "&amp;" is escaped first so the "&amp;lt;" and "&amp;gt;" added afterwards are

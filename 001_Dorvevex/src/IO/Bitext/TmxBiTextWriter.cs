@@ -199,7 +199,10 @@ namespace Dorvevex.IO.Bitext
 			}
 
 			_xWriter.WriteStartElement("seg");
-			WriteXmlSegData(_xWriter, _srcLtrStart + seg.SrcText + _srcLtrStop, seg.SrcCodeInserts);
+			// The embedding marks go around the data, so the code positions still index the text.
+			_xWriter.WriteString(_srcLtrStart);
+			WriteXmlSegData(_xWriter, seg.SrcText, seg.SrcCodeInserts);
+			_xWriter.WriteString(_srcLtrStop);
 			_xWriter.WriteEndElement(); // seg
 			_xWriter.WriteEndElement(); // tuv
 			//Target
@@ -211,7 +214,10 @@ namespace Dorvevex.IO.Bitext
 			}
 
 			_xWriter.WriteStartElement("seg");
-			WriteXmlSegData(_xWriter, _tgtLtrStart + seg.TgtText + _tgtLtrStop, seg.TgtCodeInserts);
+			// The embedding marks go around the data, so the code positions still index the text.
+			_xWriter.WriteString(_tgtLtrStart);
+			WriteXmlSegData(_xWriter, seg.TgtText, seg.TgtCodeInserts);
+			_xWriter.WriteString(_tgtLtrStop);
 			_xWriter.WriteEndElement(); // seg
 			_xWriter.WriteEndElement(); // tuv
 			// close tu

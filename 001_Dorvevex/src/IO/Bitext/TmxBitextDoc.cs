@@ -62,6 +62,9 @@ namespace Dorvevex.IO.Bitext {
 		/// <param name="filePath">filename and path of file to write to</param>
 		/// <returns>newly configured and initiated <see cref="TmxBitextWriter"/></returns>
 		internal override BitextWriter LoadWriter(string filePath) {
+			// Codes turned back by an XML or HTML save are made TMX codes again.
+			TmxifySegmentCodes();
+			_segCodesConverted = false;
 			return TmxBitextWriter.Create(filePath, SrcLang, TgtLang, _docAttrs, _docNotes, _docProps);
 		}
 		/// <summary>
@@ -73,6 +76,7 @@ namespace Dorvevex.IO.Bitext {
 		internal override BitextWriter LoadSaveAsWriter(string filePath, OutputFormat format) {
 			switch(format) {
 				case OutputFormat.Htm:
+					FromTmxSegmentCodes();
 					return LegacyBitextWriter.Create(filePath, SrcLang, TgtLang, false);
 				case OutputFormat.Xml:
 					// The flag keeps repeated XML saves from converting the codes again.

@@ -328,12 +328,13 @@ namespace Dorvevex.IO.Bitext
 
 		protected override bool ReadSegment()
 		{
-			return this.ReadSeg(false);
+			return this.ReadSeg(true);
 		}
 
 		private bool ReadSeg(bool gatherAttributes = false)
 		{
 			this._attrBuf = new SegmentAttributeCollection();
+			this._segScore = 0;
 
 			if (this._xmlReader.ReadToFollowing("seg"))
 			{
@@ -348,8 +349,10 @@ namespace Dorvevex.IO.Bitext
 				if (gatherAttributes)
 				{
 					// Then we catch any other attribute found and add it to our temporary SegmentAttributeCollection
+					// The id is left out, because the writer numbers the segments itself.
 					while (this._xmlReader.MoveToNextAttribute()) {
-						this._attrBuf.AddAttributes(this._xmlReader.Name, this._xmlReader.Value.Split(new char[] { '̸' }));
+						if (this._xmlReader.Name != "id")
+							this._attrBuf.AddAttributes(this._xmlReader.Name, this._xmlReader.Value.Split(new char[] { '̸' }));
 					}
 
 					this._xmlReader.MoveToElement();

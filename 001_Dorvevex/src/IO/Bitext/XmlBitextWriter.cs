@@ -100,7 +100,7 @@ namespace Dorvevex.IO.Bitext
 				this._xWriter.WriteStartElement("html", "http://www.w3.org/1999/xhtml");
 				this._xWriter.WriteAttributeString("xmlns", "http://www.w3.org/1999/xhtml");
 				this._xWriter.WriteAttributeString("lang", "en");
-				this._xWriter.WriteAttributeString("lang", "xml", "en");
+				this._xWriter.WriteAttributeString("xml", "lang", null, "en");
 				this._xWriter.WriteStartElement("head");
 				this._xWriter.WriteStartElement("meta"); // This overrides default ISO-8859-1
 				this._xWriter.WriteAttributeString("charset", "UTF-8");
