@@ -12,7 +12,7 @@ namespace Dorvevex.Inflection {
         /// <summary>
         /// String endings that should be treated as invariable
         /// </summary>
-        private static Regex _invariableEndings = new Regex(@"(s|x|z|[^e]ed|ly|ing|ware|\x94|iness|[0-9]|graphy)$");
+        private static Regex _invariableEndings = new Regex(@"([^s]s|[^z]z|[^e]ed|ly|ing|ware|\x94|iness|[0-9]|graphy)$");
 
         /// <summary>
         /// Rules to apply to any word that is not in the exceptions, or has endings that are invariable.<br/>
@@ -101,7 +101,7 @@ namespace Dorvevex.Inflection {
             // otherwise be kept as it is, but the table gives "buses". In the same way, "analysis"
             // becomes "analyses" and "child" becomes "children".
             if (_exceptions.ContainsKey(wl)) {
-                return _exceptions[wl];
+                return Pluralizer.MatchCase(word, _exceptions[wl]);
             }
 
             // These endings mark words that are already plural, uncountable or not nouns. Examples
@@ -123,7 +123,7 @@ namespace Dorvevex.Inflection {
                     // The matched pattern is used again with an end anchor, so only the trailing
                     // suffix is rewritten. For example, "woman" becomes "women" and "boy" becomes
                     // "boys". Letters earlier in the word are never touched.
-                    return Regex.Replace(wl, rule.Item1?.ToString() + "$", rule.Item2);
+                    return Pluralizer.MatchCase(word, Regex.Replace(wl, rule.Item1?.ToString() + "$", rule.Item2));
                 }
             }
 
@@ -363,7 +363,7 @@ aweigh	aweigh
 awestruck	awestruck
 awhile	awhile
 awkward	awkward
-axes	axis
+axes	axes
 axis	axes
 back-up	back-up
 backlit	backlit

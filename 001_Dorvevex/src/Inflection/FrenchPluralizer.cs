@@ -411,13 +411,13 @@ fondamentalement	fondamentalement";
 			// Exceptions come before the suffix rules so that "bal" gives "bals" and not "baux".
 			if (_exceptions.ContainsKey(lower))
 			{
-				return _exceptions[lower];
+				return Pluralizer.MatchCase(word, _exceptions[lower]);
 			}
 			foreach (var pair in _suffixRules)
 			{
 				if (pair.Item1.IsMatch(lower))
 				{
-					return Regex.Replace(lower, pair.Item1 + "$", pair.Item2);
+					return Pluralizer.MatchCase(word, Regex.Replace(lower, pair.Item1 + "$", pair.Item2));
 				}
 			}
 			if (_invariableEndings.IsMatch(lower))

@@ -11,6 +11,7 @@ namespace Dorvevex.Inflection
         // so "rathaus" takes the plural of "haus".
         private const string _exceptionsRaw = @"amt	ämter
 apfel	äpfel
+antwort	antworten
 arzt	ärzte
 baum	bäume
 bild	bilder
@@ -71,7 +72,7 @@ zug	züge";
             Tuple.Create(new Regex("(er|nd|t|g)in$"), "$1innen"),
             Tuple.Create(new Regex("nis$"), "nisse"),
             Tuple.Create(new Regex("um$"), "en"),
-            Tuple.Create(new Regex("(a|i|o|u|y)$"), "$1s"),
+            Tuple.Create(new Regex("([aouy]|[^e]i)$"), "$1s"),
             Tuple.Create(new Regex("e$"), "en"),
             Tuple.Create(new Regex("(ung|heit|keit|schaft|on|tät|ik|ur|ei|ant|ent|ist|or)$"), "$1en"),
         };
@@ -125,6 +126,9 @@ zug	züge";
                 var word = words[i];
                 if (_dontPluralize.Contains(word.ToLowerInvariant()) || !word.Any(char.IsLetter))
                     break;
+                // An all-caps word in a mixed-case term is an acronym, as in "PDF Datei".
+                if (!allCaps && word.Length > 1 && word == word.ToUpperInvariant())
+                    continue;
                 // In an all-caps term only the last word is taken as the noun.
                 bool isNoun = allCaps ? i == words.Length - 1 : char.IsUpper(word[0]) || i == words.Length - 1;
                 if (isNoun)

@@ -85,6 +85,17 @@ namespace Dorvevex.Inflection
             }
         }
 
+        /// <summary>
+        /// Gives a plural found from the lower-case word the case of that word: all capitals, a
+        /// capital first letter, or lower case.
+        /// </summary>
+        internal static string MatchCase(string word, string plural)
+        {
+            if (word == word.ToUpper())
+                return plural.ToUpper();
+            return char.IsUpper(word[0]) ? char.ToUpper(plural[0]) + plural.Substring(1) : plural;
+        }
+
         private static Dictionary<string, int> _maxWordsDic = new Dictionary<string, int>
         {
             {"ENG", 7},
@@ -223,11 +234,11 @@ namespace Dorvevex.Inflection
             }
             string wordToPluralize = word.ToLower();
             
-            // Exceptions are looked up in lower case and returned in lower case, so an exception
-            // word loses its original capitals, e.g. "Mão" -> "mãos".
+            // Exceptions are looked up in lower case, and the plural takes the word's case, e.g.
+            // "Mão" -> "Mãos".
             if (_exceptions.ContainsKey(wordToPluralize))
             {
-                return _exceptions[wordToPluralize];
+                return Pluralizer.MatchCase(word, _exceptions[wordToPluralize]);
             }
             // Rules are tried in order and the first match wins, so "(a|u)l" must come before the
             // general endings; "il" words not in the exceptions become "eis", e.g. "fácil" ->
@@ -240,7 +251,7 @@ namespace Dorvevex.Inflection
                     // The rule's pattern already ends in "$", so appending another gives e.g.
                     // "ão$$", which still anchors at the end; only the last match is rewritten, so
                     // "ação" becomes "ações".
-                    return Regex.Replace(wordToPluralize, rule.Item1 + "$", rule.Item2);
+                    return Pluralizer.MatchCase(word, Regex.Replace(wordToPluralize, rule.Item1 + "$", rule.Item2));
                 }
             }
             // Reached only when no suffix rule matched, so a final "x" keeps the word unchanged
@@ -262,11 +273,11 @@ namespace Dorvevex.Inflection
             var words = term.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < words.Length && i < 3; i++)
             {
-                // Only the first three words are examined, and pluralizing stops at a word ending
-                // in "do", so "bloqueado do motor" pluralizes only the words before it.
-                if (words[i].ToLower().EndsWith("do") || words[i].ToLower().EndsWith("doxxx"))
+                // Only the first three words are examined, and pluralizing stops at the word "do",
+                // so "bloqueado do motor" pluralizes only the words before it.
+                if (words[i].ToLower() == "do")
                 {
-                    //Stop at a word ending with "do", the words after it stay singular
+                    //Stop at the word "do", the words after it stay singular
                     break;
                 }
                 if (words[i].EndsWith(","))

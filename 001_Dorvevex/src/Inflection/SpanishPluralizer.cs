@@ -123,14 +123,12 @@ wáter	waters";
                 }
             }
 
-            // Lookups and rules work on the lowercased word, so an exception or rule result comes
-            // back lowercase even for an all-caps term. The fallback below appends "s" to the
-            // original casing instead.
+            // Lookups and rules work on the lowercased word; their result takes the word's case.
             var newWord = word.ToLower(); 
 
             if (_exceptions.ContainsKey(newWord))
             {
-                return _exceptions[newWord];
+                return Pluralizer.MatchCase(word, _exceptions[newWord]);
             }
 
             // 2. Handle the general rules.
@@ -140,7 +138,7 @@ wáter	waters";
                 {                    
                     // The pattern text is rebuilt with an extra "$" anchor, so only the final
                     // suffix is replaced. Example: "luz" matches "z$" and gives "luces".
-                    return Regex.Replace(newWord, rule.Item1 + "$", rule.Item2);
+                    return Pluralizer.MatchCase(word, Regex.Replace(newWord, rule.Item1 + "$", rule.Item2));
                 }
             }
 
