@@ -20,6 +20,12 @@ namespace Dorvevex.Tests.Core
             Assert.Contains("kept error", text);
             Assert.DoesNotContain("dropped info", text);
             Assert.Matches(@"^\[\d{8}\.\d{6}\.\d{3}\]\[\d{5}\] kept error", text);
+
+            var old = Path.Combine(folder, "app20000101.log");
+            File.WriteAllText(old, "");
+            Assert.Equal(1, listener.CleanOldLogs(7));
+            Assert.False(File.Exists(old));
+            Assert.True(File.Exists(file));
         }
     }
 }

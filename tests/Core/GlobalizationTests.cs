@@ -17,6 +17,12 @@ namespace Dorvevex.Tests.Core
             Assert.True(Languages.Ref["ARA"].IsRightToLeft);
             Assert.True(Languages.Ref["JPN"].IsPictographicScript);
             Assert.Throws<LanguageKeyNotFoundException>(() => Languages.Ref["XYZ"]);
+
+            Assert.Equal("DEU", Languages.Ref["German"].TxName);
+            Assert.Same(Languages.Ref["ru"], Languages.Ref["Русский"]);
+            Assert.Equal("fr-CA", Languages.Ref["French (Canada)"].CultureName);
+            Assert.Equal("Chinese (Simplified)", Languages.Ref["zh-Hans"].DisplayName);
+            Assert.Equal(7, Languages.FromLangCodes(new[] { "ENG", "FRA", "ESP", "POR", "DEU", "RUS", "CHI" }).Length);
         }
 
         [Fact]

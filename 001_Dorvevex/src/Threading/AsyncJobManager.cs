@@ -64,13 +64,16 @@ namespace Dorvevex.Threading
 		/// <param name="maxConcurrent">Maximum number of jobs to launch.</param>
 		public void LaunchJobs(int maxConcurrent)
 		{
-			// The count is read once. At most maxConcurrent jobs start here, and the rest start
-			// one by one as running jobs end. Zero or a negative value launches nothing.
+			// At most maxConcurrent jobs start here, and the rest start one by one as running jobs
+			// end. Zero or a negative value launches nothing. A job that ends before the loop is
+			// done may already have started the next queued one.
 			int n = Math.Min(maxConcurrent, _jobQueue.Count);
 			for (int i = 0; i < n; ++i)
 			{
 				lock (_threadLock)
 				{
+					if (_jobQueue.Count == 0)
+						break;
 					IAsyncJob job = _jobQueue.Dequeue();
 					LaunchJob(job);
 				}
