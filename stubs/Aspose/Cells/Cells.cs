@@ -200,7 +200,7 @@ namespace Aspose.Cells.Drawing
         /// of the first run and paragraph.</summary>
         public string Text
         {
-            get => _shape is XSSFSimpleShape xssf ? xssf.Text : ((HSSFSimpleShape)_shape).String?.String;
+            get => _shape is XSSFSimpleShape xssf ? xssf.Text : HssfText((HSSFSimpleShape)_shape);
             set
             {
                 if (_shape is XSSFSimpleShape xssf)
@@ -225,6 +225,14 @@ namespace Aspose.Cells.Drawing
                     hssf.String = text;
                 }
             }
+        }
+
+        /// <summary>A .xls shape read without a text record (a picture, a shape never given text)
+        /// has no text, and NPOI's String throws for it.</summary>
+        static string HssfText(HSSFSimpleShape shape)
+        {
+            try { return shape.String?.String; }
+            catch (NullReferenceException) { return null; }
         }
     }
 }
