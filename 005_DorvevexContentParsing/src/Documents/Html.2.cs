@@ -42,6 +42,11 @@ namespace Dorvevex.ContentParsing.Documents
             "hr", "main", "nav", "ol", "tfoot", "ul", "video", "caption", "body"
         };
 
+        private static HashSet<string> VoidElementNames { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "source", "track", "wbr"
+        };
+
         public static void ExtractText(string inDocPath, string outTxtPath)
         {
             using (var writer = new StreamWriter(outTxtPath))
@@ -148,8 +153,8 @@ namespace Dorvevex.ContentParsing.Documents
                     {
                         // A block with more than one text node was emitted as markup, so its
                         // translation is parsed as HTML and replaces all the inline nodes. A
-                        // single text node was emitted as plain text and only its value is
-                        // swapped.
+                        // single text node was emitted as plain text and only the text of its
+                        // inline node is swapped.
                         if (textNodes.Count > 1)
                         {
                             var fraghtml = b.OwnerDocument.CreateDocumentFragment();
@@ -164,7 +169,7 @@ namespace Dorvevex.ContentParsing.Documents
                                 b.RemoveChild(i);
                         }
                         else if (textNodes.Count > 0)
-                            textNodes.First().NodeValue = content[currBlock++];
+                            textNodes.First().TextContent = content[currBlock++];
                     }
                 }, (doc) =>
                 {
@@ -187,7 +192,9 @@ namespace Dorvevex.ContentParsing.Documents
                     foreach (var childNode in node.GetChildNodes())
                         ParseInline(childNode, handleText, handleMarkup);
 
-                    handleMarkup?.Invoke("</" + node.LocalName + ">");
+                    // A void element has no end tag; "</br>" would be read back as a second <br>.
+                    if (!VoidElementNames.Contains(node.LocalName))
+                        handleMarkup?.Invoke("</" + node.LocalName + ">");
                 }
             }
             else if (node.NodeType == Node.COMMENT_NODE)

@@ -69,7 +69,12 @@ namespace Aspose.Html.Dom
             set => Inner.NodeValue = value;
         }
 
-        public string TextContent => Inner.TextContent;
+        /// <summary>Setting it replaces an element's children with one text node.</summary>
+        public string TextContent
+        {
+            get => Inner.TextContent;
+            set => Inner.TextContent = value;
+        }
 
         public Node ParentNode => Wrap(Inner.Parent);
 
