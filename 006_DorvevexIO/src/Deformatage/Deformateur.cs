@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using Dorvevex.ContentParsing;
 using static Dorvevex.ContentParsing.Legacy;
 using Dorvevex.Text;
-using static Dorvevex.ContentParsing.Custom.InDesign;
+using static Dorvevex.IO.Deformatage.InDesign;
 
 namespace Dorvevex.IO.Deformatage {
     /// <summary>
@@ -109,7 +109,7 @@ namespace Dorvevex.IO.Deformatage {
                     case "INX":
                         return AsposeINX.ExtractToStream(inputFilePath);
                     case "IDML":
-                        return ContentParsing.Custom.InDesign.ExtractToStream(inputFilePath);
+                        return InDesign.ExtractToStream(inputFilePath);
                     case "TTX":
                         return StreamExtractedTradosContent(inputFilePath);
                     case "PDF":
@@ -159,7 +159,7 @@ namespace Dorvevex.IO.Deformatage {
                         AsposeINX.ExtractToTextFile(inputFilePath, outputTextPath);
                         break;
                     case "IDML":
-                        ContentParsing.Custom.InDesign.ExtractToTextFile(inputFilePath, outputTextPath);
+                        InDesign.ExtractToTextFile(inputFilePath, outputTextPath);
                         break;
                     case "TTX":
                         DeformaterFichierTradosTTX(inputFilePath, outputTextPath);
