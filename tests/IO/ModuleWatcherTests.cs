@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Dorvevex.Integration;
+using Dorvevex.IO.FileMonitor;
+using Xunit;
+
+namespace Dorvevex.Tests.IO
+{
+    public class ModuleWatcherTests
+    {
+        [Fact]
+        public void ChangesInAWatchedFolderComeInOneBatchWithoutExcludedFiles()
+        {
+            var folder = Directory.CreateTempSubdirectory().FullName;
+            var module = new ModuleInfo("Glossary", "G1", ModuleType.Terminology, new Regex(@"\.txt$"), new Regex("^~"));
+            var watcher = new ModuleWatcher(module, new[] { folder }) { Delay = 1000 };
+            var batches = new List<List<SousModuleEventInfo>>();
+            watcher.ContentChanged += (sender, e) => { lock (batches) batches.Add(e.GetSousModuleEvents()); };
+            watcher.StartListening();
+
+            File.WriteAllText(Path.Combine(folder, "a.txt"), "a");
+            File.WriteAllText(Path.Combine(folder, "b.txt"), "b");
+            File.WriteAllText(Path.Combine(folder, "~b.txt"), "lock");
+            File.WriteAllText(Path.Combine(folder, "c.doc"), "c");
+            Thread.Sleep(2500);
+            watcher.StopListening();
+
+            var batch = Assert.Single(batches);
+            Assert.Equal(new[] { "a.txt", "b.txt" }, batch.Select(e => e.NomFichier).Distinct().OrderBy(n => n));
+            Assert.Contains(batch, e => e.NomFichier == "a.txt" && e.Changement == "Created" && e.Directory == folder);
+        }
+    }
+}
