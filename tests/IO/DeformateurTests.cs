@@ -76,7 +76,14 @@ namespace Dorvevex.Tests.IO
         }
 
         [Fact]
-        public void Sgml() => Assert.Equal("Title\nA B.", Extract(Write("e.sgm", "<doc><h1>Title</h1><p>A B.</p></doc>")));
+        public void Sgml() => Assert.Equal("Title\nA B.\n", Extract(Write("e.sgm", "<doc><h1>Title</h1><p>A B.</p></doc>")));
+
+        [Fact]
+        public void SgmlKeepsASentenceWholeAcrossInlineTagsAndLineEnds()
+        {
+            var sgml = "<doc>\r\n<p>The <b>big</b>\r\nhouse &amp; its <i>old</i> garden.</p>\r\n<p>Next.</p>\r\n</doc>\r\n";
+            Assert.Equal("The big house  its old garden.\nNext.\n", Extract(Write("e2.sgm", sgml)));
+        }
 
         [Fact]
         public void Ttx()

@@ -534,7 +534,7 @@ namespace Dorvevex.IO.Deformatage {
             // All newlines become spaces before tags are turned into line breaks, so line breaks
             // in the output come only from markup. The two replacements that follow then find no
             // newlines left to act on.
-            sContenuC = sContenuC.Replace(Environment.NewLine, " ");
+            sContenuC = Regex.Replace(sContenuC, "\r?\n", " ");
             sContenuC = sContenuC.Replace(Environment.NewLine + " " + Environment.NewLine, Environment.NewLine);
             sContenuC = sContenuC.Replace(Environment.NewLine + " " + Environment.NewLine, Environment.NewLine);
 
@@ -576,9 +576,6 @@ namespace Dorvevex.IO.Deformatage {
                 sContenuC = builder.ToString();
                 sContenuC = sContenuC.Replace(Environment.NewLine + "\t", string.Empty);
                 sContenuC = sContenuC.Replace("\t", string.Empty);
-                // This replaces the joined text with the plain split lines, so the joining done
-                // above does not reach the output.
-                sContenuC = string.Join(Environment.NewLine, sLignes);
                 System.Diagnostics.Trace.WriteLine("RECOUDRE-SGML");
             }
 
