@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using Dorvevex.ContentParsing;
 using static Dorvevex.ContentParsing.Legacy;
 using Dorvevex.Text;
-using static Dorvevex.ContentParsing.Custom.InDesign;
+using static Dorvevex.IO.Deformatage.InDesign;
 
 namespace Dorvevex.IO.Deformatage {
     /// <summary>
@@ -109,7 +109,7 @@ namespace Dorvevex.IO.Deformatage {
                     case "INX":
                         return AsposeINX.ExtractToStream(inputFilePath);
                     case "IDML":
-                        return ContentParsing.Custom.InDesign.ExtractToStream(inputFilePath);
+                        return InDesign.ExtractToStream(inputFilePath);
                     case "TTX":
                         return StreamExtractedTradosContent(inputFilePath);
                     case "PDF":
@@ -159,7 +159,7 @@ namespace Dorvevex.IO.Deformatage {
                         AsposeINX.ExtractToTextFile(inputFilePath, outputTextPath);
                         break;
                     case "IDML":
-                        ContentParsing.Custom.InDesign.ExtractToTextFile(inputFilePath, outputTextPath);
+                        InDesign.ExtractToTextFile(inputFilePath, outputTextPath);
                         break;
                     case "TTX":
                         DeformaterFichierTradosTTX(inputFilePath, outputTextPath);
@@ -534,7 +534,7 @@ namespace Dorvevex.IO.Deformatage {
             // All newlines become spaces before tags are turned into line breaks, so line breaks
             // in the output come only from markup. The two replacements that follow then find no
             // newlines left to act on.
-            sContenuC = sContenuC.Replace(Environment.NewLine, " ");
+            sContenuC = Regex.Replace(sContenuC, "\r?\n", " ");
             sContenuC = sContenuC.Replace(Environment.NewLine + " " + Environment.NewLine, Environment.NewLine);
             sContenuC = sContenuC.Replace(Environment.NewLine + " " + Environment.NewLine, Environment.NewLine);
 
@@ -576,9 +576,6 @@ namespace Dorvevex.IO.Deformatage {
                 sContenuC = builder.ToString();
                 sContenuC = sContenuC.Replace(Environment.NewLine + "\t", string.Empty);
                 sContenuC = sContenuC.Replace("\t", string.Empty);
-                // This replaces the joined text with the plain split lines, so the joining done
-                // above does not reach the output.
-                sContenuC = string.Join(Environment.NewLine, sLignes);
                 System.Diagnostics.Trace.WriteLine("RECOUDRE-SGML");
             }
 
