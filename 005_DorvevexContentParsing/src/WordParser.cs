@@ -293,8 +293,6 @@ namespace Dorvevex.ContentParsing
             _OnFieldSeparator = OnFieldSeparator;
             _OnFieldEnd = OnFieldEnd;
 
-            // Deactivate and Activate later reset _OutputLine to plain OutputLine, so suppression
-            // of empty lines does not survive a field or protected-form toggle.
             if (opt.SuppressEmptyLines)
                 _OutputLine = OutputLineNoEmpty;
             else
@@ -343,7 +341,7 @@ namespace Dorvevex.ContentParsing
             if (_isDeactivated)
             {
                 _OnRun = OnRunDoText;
-                _OutputLine = OutputLine;
+                _OutputLine = _opt.SuppressEmptyLines ? OutputLineNoEmpty : OutputLine;
                 _isDeactivated = false;
             }
         }

@@ -108,6 +108,7 @@ namespace Aspose.Words
                         }
                         _current = null;
                         break;
+                    case "br" when e.NextSibling == null && e.ParentElement?.LocalName == "p": break;   // holds an empty paragraph open
                     case "br": Current(container).AppendChild(new Run(_doc, "\v") { _rPr = (W.RunProperties)format.CloneNode(true) }); break;
                     case "img": case "style": case "script": case "head": break;
                     default: Children(e, container, Styled(e, format)); break;

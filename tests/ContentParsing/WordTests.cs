@@ -1,0 +1,67 @@
+using System.IO;
+using DocumentFormat.OpenXml.Packaging;
+using W = DocumentFormat.OpenXml.Wordprocessing;
+using Xunit;
+
+namespace Dorvevex.Tests.ContentParsing
+{
+    /// <summary>
+    /// Word documents, review documents and reinsertion, on .docx files made here.
+    /// </summary>
+    public class WordTests
+    {
+        const string Ns = "xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"";
+
+        internal static string P(string text) => $"<w:p><w:r><w:t xml:space=\"preserve\">{text}</w:t></w:r></w:p>";
+
+        /// <summary>A .docx whose body holds the given WordprocessingML; a header, a footer and footnotes (w:footnote elements) when given.</summary>
+        internal static string Docx(string name, string body, string header = null, string footer = null, string footnotes = null)
+        {
+            var path = Path.Combine(GetTextTests.Folder, name);
+            using (var doc = WordprocessingDocument.Create(path, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+            {
+                var main = doc.AddMainDocumentPart();
+                string refs = "";
+                if (header != null)
+                {
+                    var part = main.AddNewPart<HeaderPart>();
+                    part.Header = new W.Header($"<w:hdr {Ns}>{header}</w:hdr>");
+                    refs += $"<w:headerReference w:type=\"default\" r:id=\"{main.GetIdOfPart(part)}\"/>";
+                }
+                if (footer != null)
+                {
+                    var part = main.AddNewPart<FooterPart>();
+                    part.Footer = new W.Footer($"<w:ftr {Ns}>{footer}</w:ftr>");
+                    refs += $"<w:footerReference w:type=\"default\" r:id=\"{main.GetIdOfPart(part)}\"/>";
+                }
+                if (footnotes != null)
+                    main.AddNewPart<FootnotesPart>().Footnotes = new W.Footnotes($"<w:footnotes {Ns}>{footnotes}</w:footnotes>");
+                main.Document = new W.Document($"<w:document {Ns}><w:body>{body}<w:sectPr>{refs}</w:sectPr></w:body></w:document>");
+            }
+            return path;
+        }
+
+        [Fact]
+        public void GetTextOnDocx()
+        {
+            string field(string code, string result) => "<w:p><w:r><w:t xml:space=\"preserve\">See </w:t></w:r><w:r><w:fldChar w:fldCharType=\"begin\"/></w:r>"
+                + $"<w:r><w:instrText xml:space=\"preserve\"> {code} </w:instrText></w:r><w:r><w:fldChar w:fldCharType=\"separate\"/></w:r>"
+                + $"<w:r><w:t>{result}</w:t></w:r><w:r><w:fldChar w:fldCharType=\"end\"/></w:r><w:r><w:t xml:space=\"preserve\"> here.</w:t></w:r></w:p>";
+            var path = Docx("fields.docx",
+                "<w:p><w:r><w:t>Body with a note</w:t></w:r><w:r><w:footnoteReference w:id=\"1\"/></w:r><w:r><w:t>.</w:t></w:r></w:p>"
+                + "<w:tbl><w:tr><w:tc><w:p><w:r><w:t>Cell one</w:t></w:r></w:p></w:tc><w:tc><w:p><w:r><w:t>Cell two</w:t></w:r></w:p></w:tc></w:tr></w:tbl>"
+                + field("PAGE", "3") + "<w:p/>" + field("FORMDROPDOWN", "Choice")
+                + "<w:p><w:r><w:t>Hidden</w:t></w:r><w:r><w:rPr><w:vanish/></w:rPr><w:t> secret</w:t></w:r></w:p>",
+                P("Page header"), P("Page footer"), "<w:footnote w:id=\"1\">" + P("The note text.") + "</w:footnote>");
+            Assert.Equal("Page header\nPage footer\nBody with a note.\nCell one\nCell two\nSee 3 here.\nSee \n here.\nHidden\nThe note text.\n",
+                GetTextTests.GetText(path));
+        }
+
+        [Fact]
+        public void GetTextOnRtf()
+        {
+            var rtf = @"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\f0 First {\b bold} paragraph.\par\par Caf\'e9 second.\par}";
+            Assert.Equal("First bold paragraph.\nCafé second.\n", GetTextTests.GetText(GetTextTests.Write("a.rtf", rtf)));
+        }
+    }
+}
