@@ -137,9 +137,12 @@ namespace Dorvevex.ContentParsing.Documents
 
             StringBuilder blockData = new StringBuilder();
             List<int> blockPIds = new List<int>();
+            // The block holds the tags and whitespace between sentences; a sentence's own tags come
+            // back with its markup.
+            bool inSentence = false;
             var blockSentences = TaggedTextParser.ParseSegmentedMarkup(srcText, _lang, true, _segmentMethod,
-                t => { blockData.Append(t); WriteTag(t); }, 
-                _docBuilder.Write,
+                t => { if (!inSentence) blockData.Append(t); WriteTag(t); }, 
+                t => { if (!inSentence) blockData.Append(t); _docBuilder.Write(t); },
                 i => 
                 {
                     // Sentence ids continue after those already collected, for example 12
@@ -147,8 +150,9 @@ namespace Dorvevex.ContentParsing.Documents
                     int pId = sentences.Count + i;
                     blockData.Append("[&" + pId + "]");
                     blockPIds.Add(pId);
+                    inSentence = true;
                 },
-                null);
+                i => inSentence = false);
 
             // Target sentences are reused only if the target splits into as many sentences as the
             // source, otherwise they could not be matched by position.

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Security;
+using System.Xml;
+using Aspose.Words;
+using Dorvevex.ContentParsing;
+using Dorvevex.ContentParsing.Documents;
+using Dorvevex.ContentParsing.Reinsertion;
+using Dorvevex.Globalization;
+using Dorvevex.LogiTrans2;
+using Dorvevex.LogiTrans2.Sentences;
+using Dorvevex.Text.Segmentation;
+using Xunit;
+
+namespace Dorvevex.Tests.ContentParsing
+{
+    /// <summary>
+    /// Review documents, translated review documents read back, and reinsertion, as the LTX
+    /// application and ReinsertionEngine join them: one segmenter (SRX rules as an LTX stores them)
+    /// for the review document and for the LTX.
+    /// </summary>
+    public class ReinsertionTests
+    {
+        const string Rules = @"<rule><beforebreak>\.\s</beforebreak><afterbreak>\p{Lu}</afterbreak></rule>";
+        static readonly Language Eng = Languages.Ref["ENG"];
+        static readonly Rule[] RuleList = LoadRules();
+
+        static Rule[] LoadRules()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<Source>" + Rules + "</Source>");
+            return doc.DocumentElement.ChildNodes.OfType<XmlElement>().Select(e => Rule.FromXmlNode(e, true)).ToArray();
+        }
+
+        static string[] Segment(string text, Language lang) => Srx.Parse(text, RuleList);
+
+        /// <summary>A source holding "First bold one. Second." (with "bold" in bold) and "Third." in two paragraphs or units.</summary>
+        static string Source(string ext)
+        {
+            string name = "src" + ext;
+            switch (ext)
+            {
+                case ".docx": return WordTests.Docx(name, "<w:p><w:r><w:t xml:space=\"preserve\">First </w:t></w:r><w:r><w:rPr><w:b/></w:rPr><w:t>bold</w:t></w:r>"
+                    + "<w:r><w:t xml:space=\"preserve\"> one. Second.</w:t></w:r></w:p>" + WordTests.P("Third."));
+                case ".rtf": return GetTextTests.Write(name, @"{\rtf1\ansi First {\b bold} one. Second.\par Third.\par}");
+                case ".txt": return GetTextTests.Write(name, "First bold one. Second.\nThird.\n");
+                case ".xml": return GetTextTests.Write(name, "<doc><p>First <b>bold</b> one. Second.</p><p>Third.</p></doc>");
+                case ".xlf": return GetTextTests.Write(name, "<xliff version=\"1.2\" xmlns=\"urn:oasis:names:tc:xliff:document:1.2\"><file source-language=\"en\" target-language=\"fr\" datatype=\"plaintext\" original=\"a\"><body>"
+                    + "<trans-unit id=\"1\"><source>First <g id=\"1\">bold</g> one. Second.</source></trans-unit><trans-unit id=\"2\"><source>Third.</source></trans-unit></body></file></xliff>");
+                case ".po": return GetTextTests.Write(name, "msgid \"\"\nmsgstr \"\"\n\"Plural-Forms: nplurals=2; plural=(n > 1);\\n\"\n\n"
+                    + "msgid \"First <b>bold</b> one. Second.\"\nmsgstr \"\"\n\nmsgid \"Third.\"\nmsgstr \"\"\n");
+                case ".yaml": return GetTextTests.Write(name, "a: First <b>bold</b> one. Second.\nb: Third.\n");
+                case ".html": return GetTextTests.Write(name, "<html><body><p>First <b>bold</b> one. Second.</p><p>Third.</p></body></html>");
+                default:
+                    var path = Path.Combine(GetTextTests.Folder, name);
+                    File.Delete(path);
+                    using (var package = ZipFile.Open(path, ZipArchiveMode.Create))
+                    using (var writer = new StreamWriter(package.CreateEntry("Stories/Story_u1.xml").Open()))
+                        writer.Write("<?xml version=\"1.0\" encoding=\"UTF-8\"?><idPkg:Story xmlns:idPkg=\"http://ns.adobe.com/AdobeInDesign/idml/1.0/packaging\"><Story Self=\"u1\">"
+                            + "<ParagraphStyleRange><CharacterStyleRange><Content>First bold one. Second.</Content><Br/></CharacterStyleRange></ParagraphStyleRange>"
+                            + "<ParagraphStyleRange><CharacterStyleRange><Content>Third.</Content></CharacterStyleRange></ParagraphStyleRange></Story></idPkg:Story>");
+                    return path;
+            }
+        }
+
+        /// <summary>The review document of a source, through its format's CreateUserDoc.</summary>
+        static Document CreateUserDoc(string path, List<Sentence> sentences, List<Block> blocks)
+        {
+            var fra = Languages.Ref["FRA"];
+            switch (Path.GetExtension(path))
+            {
+                case ".docx": return WordDocParser.CreateUserDoc(path, Eng, Segment, sentences, blocks);
+                case ".rtf": return Rtf.CreateUserDoc(path, Eng, Segment, sentences, blocks);
+                case ".txt": return Dorvevex.ContentParsing.Documents.Text.CreateUserDoc(path, Eng, Segment, sentences, blocks);
+                case ".xml": return Xml.CreateUserDoc(path, Eng, Segment, sentences, blocks, null);
+                case ".xlf": return Xliff.CreateUserDoc(path, Eng, Segment, sentences, blocks, new Dictionary<int, Sentence>(), fra);
+                case ".po": return PortableObjectFile.CreateUserDoc(path, Eng, Segment, sentences, blocks, new Dictionary<int, Sentence>(), fra);
+                case ".yaml": return Yaml.CreateUserDoc(path, Eng, Segment, sentences, blocks);
+                case ".html": return Html.CreateUserDoc(path, Eng, Segment, sentences, blocks);
+                default: return InDesign.CreateUserDoc(path, Eng, Segment, sentences, blocks);
+            }
+        }
+
+        static string Save(Document doc, string name)
+        {
+            var path = Path.Combine(GetTextTests.Folder, name);
+            doc.Save(path);
+            return path;
+        }
+
+        static string Text(Bookmark bookmark)
+        {
+            var text = "";
+            for (var n = bookmark.BookmarkStart.NextSibling; n != bookmark.BookmarkEnd; n = n.NextSibling)
+                text += n.GetText();
+            return text;
+        }
+
+        [Theory]
+        [InlineData(".docx")]
+        [InlineData(".rtf")]
+        [InlineData(".txt")]
+        [InlineData(".xml")]
+        [InlineData(".xlf")]
+        [InlineData(".po")]
+        [InlineData(".yaml")]
+        [InlineData(".html")]
+        [InlineData(".idml")]
+        public void ReviewDocumentBookmarksEachSentence(string ext)
+        {
+            var sentences = new List<Sentence>();
+            var blocks = new List<Block>();
+            var saved = new Document(Save(CreateUserDoc(Source(ext), sentences, blocks), "review" + ext + ".docx"));
+
+            Assert.Equal(new[] { "First bold one.", "Second.", "Third." }, sentences.Select(s => s.Text));
+            Assert.Equal(new[] { "lt_pId000 First bold one.", "lt_pId001 Second.", "lt_pId002 Third." }, saved.Range.Bookmarks.Select(b => b.Name + " " + Text(b)));
+            Assert.Equal(new[] { 0, 1, 2 }, blocks.SelectMany(b => b.PIDs));
+            // Word-like sources are one block; the others keep what lies between the sentences.
+            Assert.Equal(ext is ".docx" or ".rtf" or ".txt" ? null : "[&0] [&1]", blocks.First(b => b.PIDs.Count > 0).Data);
+        }
+    }
+}
