@@ -121,5 +121,39 @@ namespace Dorvevex.Tests.ContentParsing
             // Word-like sources are one block; the others keep what lies between the sentences.
             Assert.Equal(ext is ".docx" or ".rtf" or ".txt" ? null : "[&0] [&1]", blocks.First(b => b.PIDs.Count > 0).Data);
         }
+
+        /// <summary>What a translator does: types over the text of each sentence bookmark.</summary>
+        static string Translate(Document review, string name, Func<string, string> translate)
+        {
+            foreach (var bookmark in review.Range.Bookmarks)
+            {
+                var text = Text(bookmark);
+                while (bookmark.BookmarkStart.NextSibling != bookmark.BookmarkEnd)
+                    bookmark.BookmarkStart.NextSibling.Remove();
+                bookmark.BookmarkStart.ParentNode.InsertAfter(new Run(review, translate(text)), bookmark.BookmarkStart);
+            }
+            return Save(review, name);
+        }
+
+        [Theory]
+        [InlineData(".xml")]
+        [InlineData(".xlf")]
+        [InlineData(".html")]
+        [InlineData(".idml")]
+        public void TranslatedReviewDocumentIsReadBack(string ext)
+        {
+            var source = Source(ext);
+            var review = new Document(Save(CreateUserDoc(source, new List<Sentence>(), new List<Block>()), "read" + ext + ".docx"));
+            var translated = Translate(review, "read.LT" + ext + ".docx", t => t.ToUpperInvariant());
+            var outPath = Path.Combine(GetTextTests.Folder, "read.out" + ext);
+
+            Parser.ReinsertTranslation(translated, source, outPath);
+
+            var lines = new List<string>();
+            Parser.ParseText(outPath, false, null, lines.Add);
+            Assert.Equal(new[] { "FIRST BOLD ONE. SECOND.", "THIRD." }, lines);
+            // A target added to an XLIFF unit is in the XLIFF namespace.
+            Assert.DoesNotContain("xmlns=\"\"", File.ReadAllText(outPath));
+        }
     }
 }

@@ -172,7 +172,7 @@ namespace Dorvevex.ContentParsing.Documents
                 {
                     if (nodeToInsert == null)
                     {
-                        nodeToInsert = xlfDoc.CreateElement("target");
+                        nodeToInsert = xlfDoc.CreateElement("target", unitNode.NamespaceURI);
                         unitNode.AppendChild(nodeToInsert);
                     }
                     XmlNode srcNodeToInsert = unitNode["seg-source"] != null ? unitNode["seg-source"] : unitNode["source"];
