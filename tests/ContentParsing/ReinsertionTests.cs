@@ -155,5 +155,61 @@ namespace Dorvevex.Tests.ContentParsing
             // A target added to an XLIFF unit is in the XLIFF namespace.
             Assert.DoesNotContain("xmlns=\"\"", File.ReadAllText(outPath));
         }
+
+        /// <summary>
+        /// The LTX of a source as the LTX application writes it (a version past 22015, which keeps
+        /// the source and the review document): each sentence with its spans and translation, the
+        /// first translation with the spans given.
+        /// </summary>
+        static string Ltx(string source, List<Sentence> sentences, List<Block> blocks, string review, string[] translations, string firstSpans)
+        {
+            string e(string text) => SecurityElement.Escape(text);
+            string spans(IEnumerable<FormatSpan> list) => string.Concat(list.Select(p => $"<Span id=\"{p.Id}\" pos=\"{p.Coordinate.Start}\" len=\"{p.Coordinate.Length}\" style=\"{p.StyleName}\">"
+                + $"<Start>{e(p.StartMark.Tag)}</Start><End>{e(p.EndMark.Tag)}</End></Span>"));
+            var queries = sentences.Select((t, i) => $"<Query id=\"{i}\" pid=\"{i}\"><OriginalText>{e(t.Text)}</OriginalText><AppliedText type=\"text\">{e(translations[i])}</AppliedText></Query>");
+            var marks = sentences.Select((t, i) => $"<Query id=\"{i}\" pid=\"{i}\"><OriginalText>{spans(t.Spans)}</OriginalText>"
+                + (i == 0 ? $"<AppliedText>{firstSpans}</AppliedText>" : "") + "</Query>");
+            var blockList = blocks.Select(b => $"<Block id=\"{e(b.Id)}\" pids=\"{string.Join(";", b.PIDs)}\">{e(b.Data ?? "")}</Block>");
+            return GetTextTests.Write(Path.GetFileName(source) + ".ltx", $"<LogiTransOutput filename=\"{Path.GetFileName(source)}\" version=\"23000\">"
+                + $"<References src=\"ENG\" tgt=\"FRA\" bropt=\"1\"/><Segmentation><Source>{Rules}</Source><Target/></Segmentation>"
+                + $"<Queries/><BookmarkedQueries>{string.Concat(queries)}</BookmarkedQueries><SpanMarks>{string.Concat(marks)}</SpanMarks><Terminology/><BookmarkedTerminology/>"
+                + $"<UserDocument>{Convert.ToBase64String(File.ReadAllBytes(review))}</UserDocument><SourceDocument>{Convert.ToBase64String(File.ReadAllBytes(source))}</SourceDocument>"
+                + $"<ReinsertionBlocks includes-notes=\"false\">{string.Concat(blockList)}</ReinsertionBlocks></LogiTransOutput>");
+        }
+
+        /// <summary>The files written by CreateTranslation and by Reinsert, from one LTX with "gras" in bold.</summary>
+        static (string Created, string Reinserted) Reinsertions(string ext)
+        {
+            var source = Source(ext);
+            var sentences = new List<Sentence>();
+            var blocks = new List<Block>();
+            var review = Save(CreateUserDoc(source, sentences, blocks), "reinsert" + ext + ".docx");
+            var ltx = Ltx(source, sentences, blocks, review, new[] { "Premier gras.", "Deuxième.", "Troisième." }, "<Span id=\"0\" pos=\"8\" len=\"4\" style=\"BOLD\"/>");
+            using (var stream = File.OpenRead(ltx))
+                return (ReinsertionEngine.CreateTranslation(stream, Directory.CreateTempSubdirectory().FullName),
+                    ReinsertionEngine.Reinsert(ltx, Directory.CreateTempSubdirectory().FullName));
+        }
+
+        [Fact]
+        public void WordSourceIsTranslated()
+        {
+            var (created, reinserted) = Reinsertions(".docx");
+            foreach (var path in new[] { created, reinserted })
+            {
+                Assert.Equal("src.LT.docx", Path.GetFileName(path));
+                var doc = new Document(path);
+                Assert.Equal("Premier gras. Deuxième.\rTroisième.\r", doc.GetText());
+                Assert.Equal(new[] { "gras" }, doc.GetChildNodes(NodeType.Run, true).Cast<Run>().Where(r => r.Font.Bold).Select(r => r.Text));
+            }
+        }
+
+        [Fact]
+        public void XmlSourceIsTranslated()
+        {
+            var (created, reinserted) = Reinsertions(".xml");
+            var expected = "<doc>\n  <p>Premier <b>gras</b>. Deuxième.</p>\n  <p>Troisième.</p>\n</doc>";
+            Assert.Equal(expected, File.ReadAllText(created).Replace("\r\n", "\n"));
+            Assert.Equal(expected, File.ReadAllText(reinserted).Replace("\r\n", "\n"));
+        }
     }
 }
