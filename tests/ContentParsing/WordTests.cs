@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Dorvevex.ContentParsing.Documents;
 using DocumentFormat.OpenXml.Packaging;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 using Xunit;
@@ -62,6 +65,23 @@ namespace Dorvevex.Tests.ContentParsing
         {
             var rtf = @"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\f0 First {\b bold} paragraph.\par\par Caf\'e9 second.\par}";
             Assert.Equal("First bold paragraph.\nCafé second.\n", GetTextTests.GetText(GetTextTests.Write("a.rtf", rtf)));
+        }
+
+        [Fact]
+        public void MergedContentDocument()
+        {
+            var files = new[] { GetTextTests.Write("m.txt", "Text file.\n"), Docx("m.docx", P("Word file.")), GetTextTests.Write("m.zzz", "?") };
+            string docPath = Path.Combine(GetTextTests.Folder, "merged.docx"), txtPath = Path.Combine(GetTextTests.Folder, "merged.txt");
+
+            Files.ExtractToMergedContentDoc(files, docPath, txtPath, out Dictionary<string, System.Exception> errors, false, null, null);
+
+            var error = "###ERROR: No text extraction for '.zzz' files: " + files[2];
+            Assert.Equal($"Text file.\n\nWord file.\n\n{error}\n", File.ReadAllText(txtPath));
+            Assert.Equal(new[] { files[2] }, errors.Keys);
+            var doc = new Aspose.Words.Document(docPath);
+            Assert.Equal($"{files[0]}\rText file.\r\r{files[1]}\rWord file.\r\r{files[2]}\r{error}\r\r", doc.GetText());
+            // Each file's name is a hidden bold heading.
+            Assert.Equal(files, doc.GetChildNodes(Aspose.Words.NodeType.Run, true).Cast<Aspose.Words.Run>().Where(r => r.Font.Hidden && r.Font.Bold).Select(r => r.Text));
         }
     }
 }
