@@ -177,14 +177,14 @@ namespace Dorvevex.Tests.ContentParsing
                 + $"<ReinsertionBlocks includes-notes=\"false\">{string.Concat(blockList)}</ReinsertionBlocks></LogiTransOutput>");
         }
 
-        /// <summary>The files written by CreateTranslation and by Reinsert, from one LTX with "gras" in bold.</summary>
+        /// <summary>The files written by CreateTranslation and by Reinsert, from one LTX with "gras" in bold and "er" superscript.</summary>
         static (string Created, string Reinserted) Reinsertions(string ext)
         {
             var source = Source(ext);
             var sentences = new List<Sentence>();
             var blocks = new List<Block>();
             var review = Save(CreateUserDoc(source, sentences, blocks), "reinsert" + ext + ".docx");
-            var ltx = Ltx(source, sentences, blocks, review, new[] { "Premier gras.", "Deuxième.", "Troisième." }, "<Span id=\"0\" pos=\"8\" len=\"4\" style=\"BOLD\"/>");
+            var ltx = Ltx(source, sentences, blocks, review, new[] { "Premier gras.", "Deuxième.", "Troisième." }, "<Span id=\"0\" pos=\"8\" len=\"4\" style=\"BOLD\"/><Span id=\"1\" pos=\"5\" len=\"2\" style=\"SUPERSCRIPT\"/>");
             using (var stream = File.OpenRead(ltx))
                 return (ReinsertionEngine.CreateTranslation(stream, Directory.CreateTempSubdirectory().FullName),
                     ReinsertionEngine.Reinsert(ltx, Directory.CreateTempSubdirectory().FullName));
@@ -199,7 +199,9 @@ namespace Dorvevex.Tests.ContentParsing
                 Assert.Equal("src.LT.docx", Path.GetFileName(path));
                 var doc = new Document(path);
                 Assert.Equal("Premier gras. Deuxième.\rTroisième.\r", doc.GetText());
-                Assert.Equal(new[] { "gras" }, doc.GetChildNodes(NodeType.Run, true).Cast<Run>().Where(r => r.Font.Bold).Select(r => r.Text));
+                var runs = doc.GetChildNodes(NodeType.Run, true).Cast<Run>();
+                Assert.Equal(new[] { "gras" }, runs.Where(r => r.Font.Bold).Select(r => r.Text));
+                Assert.Equal(new[] { "er" }, runs.Where(r => r.Font.Superscript).Select(r => r.Text));
             }
         }
 

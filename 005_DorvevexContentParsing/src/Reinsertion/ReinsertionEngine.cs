@@ -510,6 +510,9 @@ namespace Dorvevex.ContentParsing.Reinsertion
                     case SpanStyle.Subscript:
                         formats |= TextFormat.Subscript;
                         break;
+                    case SpanStyle.Superscript:
+                        formats |= TextFormat.Superscript;
+                        break;
                     case SpanStyle.FootnoteRef:
                     case SpanStyle.Endnoteref:
                         // A note reference has no text of its own. It is written later from the
@@ -540,6 +543,9 @@ namespace Dorvevex.ContentParsing.Reinsertion
                         break;
                     case SpanStyle.Subscript:
                         formats &= ~TextFormat.Subscript;
+                        break;
+                    case SpanStyle.Superscript:
+                        formats &= ~TextFormat.Superscript;
                         break;
                     case SpanStyle.FootnoteRef:
                     case SpanStyle.Endnoteref:
