@@ -68,6 +68,14 @@ namespace Dorvevex.Tests.ContentParsing
         }
 
         [Fact]
+        public void BinaryDocIsRefusedByName()
+        {
+            var result = GetTextTests.Run("/in=" + GetTextTests.Write("old.doc", new byte[] { 0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1 }));
+            Assert.Contains(result.ExitCode, new[] { -1, 255 });
+            Assert.Contains("NotSupportedException: Binary Word 97-2003 documents (.doc, .dot)", result.Error);
+        }
+
+        [Fact]
         public void MergedContentDocument()
         {
             var files = new[] { GetTextTests.Write("m.txt", "Text file.\n"), Docx("m.docx", P("Word file.")), GetTextTests.Write("m.zzz", "?") };
