@@ -6,7 +6,6 @@ namespace Dorvevex.Alignment
 {
     using System.IO;
     using Dorvevex.Globalization;
-    using Dorvevex.IO.TMX;
 
     [DataContract]
     public class AlignmentTask : IAlignmentData

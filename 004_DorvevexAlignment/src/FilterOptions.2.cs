@@ -10,7 +10,7 @@ namespace Dorvevex.Alignment
     [DataContract]
     public enum OneSideEmptyFilter
     {
-        [EnumMember] NoFilter,
+        [EnumMember] None,
         [EnumMember] NoText, // E.g. "100%" -> ""
         [EnumMember] NoAlphaNum, // E.g. "100%" -> "-"
         [EnumMember] NoAlpha, // E.g. "100%" -> "100%"
@@ -22,7 +22,7 @@ namespace Dorvevex.Alignment
     [DataContract]
     public enum SameTextFilter
     {
-        [EnumMember] NoFilter,
+        [EnumMember] None,
         [EnumMember] Exact, // E.g. "100%" -> "100%"
         [EnumMember] NoCase, // E.g. "100%" -> "100%"
         [EnumMember] AlphaNum, // E.g. "100%" -> "100."
@@ -35,7 +35,7 @@ namespace Dorvevex.Alignment
     [DataContract]
     public enum RepeatSegmentFilter
     {
-        [EnumMember] NoFilter,
+        [EnumMember] None,
         [EnumMember] Exact, // E.g. "100%" -> "100%"
         [EnumMember] NoCase, // E.g. "100%" -> "100%"
         [EnumMember] AlphaNum, // E.g. "100%" -> "100."
@@ -49,7 +49,7 @@ namespace Dorvevex.Alignment
     [DataContract]
     public enum LengthDifferenceFilter
     {
-        [EnumMember] NoFilter,
+        [EnumMember] None,
 
         [EnumMember] Small,// ~2X
         [EnumMember] Large,// ~9X
@@ -63,7 +63,7 @@ namespace Dorvevex.Alignment
     [Flags]
     public enum SegmentRatioFilter
     {
-        [EnumMember] NoFilter = 0,
+        [EnumMember] None = 0,
         [EnumMember] OneToTwo = 0x1,
         [EnumMember] OneToThree = 0x2,
 
@@ -81,7 +81,7 @@ namespace Dorvevex.Alignment
     /// </summary>
     public enum SegmentScoreFilter
     {
-        [EnumMember] NoFilter = 0,
+        [EnumMember] None = 0,
         [EnumMember] Above40,
         [EnumMember] Above55,
         [EnumMember] Above70,
@@ -94,7 +94,7 @@ namespace Dorvevex.Alignment
     /// </summary>
     public enum RatioDifferenceFilter
     {
-        [EnumMember] NoFilter = 0,
+        [EnumMember] None = 0,
         [EnumMember] AtLeastThree, // .33..3
         [EnumMember] AtLeastTwo, // .5..2
         [EnumMember] AtLeastOne, // 1..1

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Dorvevex;
 using Dorvevex.Globalization;
 using Dorvevex.Text.Segmentation;
-using Dorvevex.IO.Text;
 
 
 namespace Dorvevex.Alignment

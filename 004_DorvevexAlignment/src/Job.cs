@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using CultureInfo = System.Globalization.CultureInfo;
+using File = System.IO.File;
+using Path = System.IO.Path;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -515,7 +517,7 @@ namespace Dorvevex.Alignment
       System.IO.Directory.CreateDirectory(_wrkDir);
       try
       {
-        if (Options.BreakOptions == FilterOptions.LineBreakBySingleton)
+        if (Options.BreakOptions == BreakOptions.LineBreakBySingleton)
         {
           return RunLineByLine();
         }
@@ -617,9 +619,8 @@ namespace Dorvevex.Alignment
       {
         if (e is InputFileException inputException)
         {
-          // This compares the exception with the file resource directly, relying on the
-          // exception's own equality operator.
-          if (inputException == FileData.Alignment.SrcFile)
+          // The failing file is told by its path: FileData may build new resources on each access.
+          if (inputException.File.Path == FileData.SourcePath)
             throw new AlignmentInputException(inputException, null, FileData);
           else
             throw new AlignmentInputException(null, inputException, FileData);
