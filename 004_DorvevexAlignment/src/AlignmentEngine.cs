@@ -73,11 +73,19 @@ namespace Dorvevex.Alignment
         {
             var errors = new ConcurrentQueue<string>();
             var parallel = new ParallelOptions { MaxDegreeOfParallelism = Math.Max(1, Concurrency.NumProcessingWorkers) };
+            var written = new HashSet<string>();
+            if (options.Merge)
+            {
+                // Every pair goes into the first pair's bitext, one pair at a time.
+                var list = tasks.ToList();
+                tasks = list.Select(d => (IAlignmentData)new BitextOverride(d, list[0].BitextPath)).ToList();
+                parallel.MaxDegreeOfParallelism = 1;
+            }
             try
             {
                 Parallel.ForEach(tasks, parallel, data =>
                 {
-                    string error = AlignOne(data, options);
+                    string error = AlignOne(data, options, written);
                     if (error != null)
                         errors.Enqueue(error);
                 });
@@ -89,13 +97,13 @@ namespace Dorvevex.Alignment
             return errors.IsEmpty ? "OK" : string.Join(Environment.NewLine, errors);
         }
 
-        private string AlignOne(IAlignmentData data, IAlignmentOptions options)
+        private string AlignOne(IAlignmentData data, IAlignmentOptions options, HashSet<string> written)
         {
             Job job = null;
             try
             {
                 var rules = new SegmentationRules(data.SourceLang, data.TargetLang, options.BreakOptions, null, new AbbreviationProvider());
-                job = new Job(data, options, rules, CreateTools(() => job.FileData, options), new Dictionary<string, string>())
+                job = new Job(data, options, rules, CreateTools(() => job.FileData, options, written), new Dictionary<string, string>())
                 {
                     Sfial2Config = SfialConfig,
                     IgnoreReliabilityException = IgnoreReliabilityException,
@@ -131,9 +139,10 @@ namespace Dorvevex.Alignment
         }
 
         /// <summary>
-        /// A new set per job: the Job sets the tools' document-properties method to its own.
+        /// A new set per job: the Job sets the tools' document-properties method to its own. When
+        /// merging, a bitext already written by an earlier pair of the same Align is appended to.
         /// </summary>
-        private static Job.Tools CreateTools(Func<IAlignmentData> data, IAlignmentOptions options)
+        private static Job.Tools CreateTools(Func<IAlignmentData> data, IAlignmentOptions options, HashSet<string> written)
         {
             bool sentences = options.BreakOptions == BreakOptions.P || options.BreakOptions == BreakOptions.All;
             Dictionary<string, string> getMeta() => new Dictionary<string, string>
@@ -145,6 +154,8 @@ namespace Dorvevex.Alignment
             BitextWriter getWriter(string path, Dictionary<string, string> meta)
             {
                 Language src = data().SourceLang, tgt = data().TargetLang;
+                if (options.Merge && !written.Add(path))
+                    return new BitextAppender(path, src, tgt);
                 switch (options.OutputFormat)
                 {
                     case OutputFormat.Htm:

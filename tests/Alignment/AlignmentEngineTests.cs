@@ -76,6 +76,21 @@ namespace Dorvevex.Tests.Alignment
         }
 
         [Fact]
+        public void MergeWritesEveryPairIntoTheFirstPairsBitext()
+        {
+            var folder = TxalignTests.Folder();
+            File.Copy(Path.Combine(folder, "a.txt"), Path.Combine(folder, "c.txt"));
+            File.Copy(Path.Combine(folder, "b.txt"), Path.Combine(folder, "d.txt"));
+            var (first, second) = (Task(folder, format: OutputFormat.XmlBitext), Task(folder, "c.txt", "d.txt", OutputFormat.XmlBitext));
+            Assert.Equal("OK", Align(new AlignmentEngine(), new Options(OutputFormat.XmlBitext, BreakOptions.P) { Merge = true }, first, second));
+            Assert.False(File.Exists(second.Bitext));
+            var doc = new XmlBitextDoc();
+            doc.Load(first.Bitext);
+            var pairs = new[] { "a.txt\tb.txt" }.Concat(TxalignTests.Pairs).Concat(new[] { "c.txt\td.txt" }).Concat(TxalignTests.Pairs);
+            Assert.Equal(pairs, doc.Segments.Select(seg => seg.SrcText + "\t" + seg.TgtText));
+        }
+
+        [Fact]
         public void FailedPairIsReportedAndOthersAreWritten()
         {
             var folder = TxalignTests.Folder();
