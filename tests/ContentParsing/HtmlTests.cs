@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using Dorvevex.ContentParsing;
 using Dorvevex.ContentParsing.Documents;
 using Dorvevex.ContentParsing.Reinsertion;
 using Dorvevex.Globalization;
@@ -147,6 +148,22 @@ namespace Dorvevex.Tests.ContentParsing
 
             Assert.Equal("<!DOCTYPE html>\n<html><head><title>Caféine</title></head><body><h1>Bienvenue à <i>tous</i></h1><div>Intro <b>gras</b>.<p>Un. Deux.</p></div></body></html>",
                 File.ReadAllText(outPath, Encoding.Latin1));
+        }
+
+        /// <summary>The review document holds the text XML-escaped; both readers put it back into the title and a text node escaped once.</summary>
+        [Fact]
+        public void ReinsertedReviewDocumentEscapesTextOnce()
+        {
+            const string page = "<!DOCTYPE html><html><head><title>Tom &amp; Jerry</title></head><body><h1>Cats &amp; dogs</h1></body></html>";
+            var source = GetTextTests.Write("html-amp.html", page);
+            var review = Path.Combine(GetTextTests.Folder, "html-amp.LT.docx");
+            HTML.CreateUserDoc(source, En, Segment, new List<Sentence>(), new List<Block>()).Save(review);
+            HTML.ReinsertTranslation(review, source, source + ".1.html");
+            Html.CreateUserDoc(source, En, Segment, new List<Sentence>(), new List<Block>()).Save(review);
+            Parser.ReinsertTranslation(review, source, source + ".2.html");
+
+            Assert.Equal(page.Replace("<html>", "\n<html>"), File.ReadAllText(source + ".1.html"));
+            Assert.Equal(page, File.ReadAllText(source + ".2.html"));
         }
 
         /// <summary>Each section of a review document as "tagged source | working text".</summary>

@@ -123,7 +123,7 @@ namespace Dorvevex.ContentParsing.Documents
 
         public static void ReinsertTranslation(string ltDocPath, string srcFilePath, string outFilePath)
         {
-            var reinserted = new List<string>(Word.ReadTranslatedHtmlContent(ltDocPath).Select(tt => tt.TaggedText));
+            var reinserted = new List<string>(Word.ReadTranslatedHtmlContent(ltDocPath).Select(tt => tt.RawText));
             using (var fs = File.OpenRead(srcFilePath))
                 ApplyTranslatedContent(reinserted, fs, Path.GetFileName(srcFilePath), outFilePath);
         }

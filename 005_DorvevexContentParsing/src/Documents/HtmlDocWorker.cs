@@ -136,7 +136,7 @@ namespace Dorvevex.ContentParsing.Documents
                     if (insertMode)
                     {
                         var fragment = GetCurrentFragment();
-                        _htmlDocument.Title = fragment.TaggedText;
+                        _htmlDocument.Title = fragment.RawText;
                     }
                     else
                     {
@@ -176,7 +176,7 @@ namespace Dorvevex.ContentParsing.Documents
                     if (_insertMode)
                     {
                         var fragment = GetCurrentFragment();
-                        node.NodeValue = fragment.TaggedText;
+                        node.NodeValue = fragment.RawText;
                     }
                     else
                     {

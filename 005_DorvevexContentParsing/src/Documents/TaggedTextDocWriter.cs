@@ -243,7 +243,7 @@ namespace Dorvevex.ContentParsing.Documents
             for (int lig = 0; lig <= tagWorkTbl.Rows.Count - 1; lig += 2)
             {
                 var txt = GetCellText(tagWorkTbl.Rows[lig + 1].Cells[_workingTextColNdx]);
-                tagFrags.Add(new TaggedTextFragment(txt, txt));
+                tagFrags.Add(new TaggedTextFragment(System.Net.WebUtility.HtmlDecode(txt), txt));
             }
             return tagFrags;
         }
