@@ -156,6 +156,19 @@ namespace Dorvevex.Tests.ContentParsing
             Assert.DoesNotContain("xmlns=\"\"", File.ReadAllText(outPath));
         }
 
+        /// <summary>The translated XLIFF keeps the file's whitespace, such as a space standing alone between two inline elements.</summary>
+        [Fact]
+        public void XliffKeepsTheSpaceBetweenInlineElements()
+        {
+            const string xliff = "<xliff version=\"1.2\" xmlns=\"urn:oasis:names:tc:xliff:document:1.2\"><file source-language=\"en\" target-language=\"fr\" datatype=\"plaintext\" original=\"a\"><body>"
+                + "<trans-unit id=\"1\"><source><g id=\"1\">Big</g> <g id=\"2\">cat</g></source></trans-unit></body></file></xliff>";
+            var source = GetTextTests.Write("space.xlf", xliff);
+            var translated = Translate(new Document(Save(CreateUserDoc(source, new List<Sentence>(), new List<Block>()), "space.xlf.docx")), "space.LT.xlf.docx", t => t.ToUpperInvariant());
+            Parser.ReinsertTranslation(translated, source, source + ".out.xlf");
+
+            Assert.Equal(xliff.Replace("</source>", "</source><target>BIG CAT</target>"), File.ReadAllText(source + ".out.xlf"));
+        }
+
         /// <summary>
         /// The LTX of a source as the LTX application writes it (a version past 22015, which keeps
         /// the source and the review document): each sentence with its spans and translation, the

@@ -105,6 +105,7 @@ namespace Dorvevex.ContentParsing.Documents
             XmlDocument srcXliffDoc = new XmlDocument();
             // No external entities or DTDs are resolved while loading the source XLIFF.
             srcXliffDoc.XmlResolver = null;
+            srcXliffDoc.PreserveWhitespace = true;
             srcXliffDoc.Load(srcXliffStream);
             foreach (XmlNode fileNode in srcXliffDoc.DocumentElement.ChildNodes)
             {
