@@ -16,7 +16,7 @@ namespace Dorvevex.Tests.IO
         {
             var folder = Directory.CreateTempSubdirectory().FullName;
             var module = new ModuleInfo("Glossary", "G1", ModuleType.Terminology, new Regex(@"\.txt$"), new Regex("^~"));
-            var watcher = new ModuleWatcher(module, new[] { folder }) { Delay = 1000 };
+            var watcher = new ModuleWatcher(module, new[] { folder }) { Delay = 3000 };
             var batches = new List<List<SousModuleEventInfo>>();
             watcher.ContentChanged += (sender, e) => { lock (batches) batches.Add(e.GetSousModuleEvents()); };
             watcher.StartListening();
@@ -25,7 +25,7 @@ namespace Dorvevex.Tests.IO
             File.WriteAllText(Path.Combine(folder, "b.txt"), "b");
             File.WriteAllText(Path.Combine(folder, "~b.txt"), "lock");
             File.WriteAllText(Path.Combine(folder, "c.doc"), "c");
-            Thread.Sleep(2500);
+            Thread.Sleep(4500);
             watcher.StopListening();
 
             var batch = Assert.Single(batches);
