@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -54,20 +53,8 @@ namespace Dorvevex.Tests.Alignment
 
         internal static (int ExitCode, string Out) Run(params string[] args)
         {
-            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
-            {
-                RedirectStandardOutput = true,
-                StandardOutputEncoding = Encoding.UTF8
-            };
-            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "txalign.dll"));
-            foreach (var arg in args)
-                start.ArgumentList.Add(arg);
-            using (var process = Process.Start(start))
-            {
-                var output = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-                return (process.ExitCode, output.Replace("\r\n", "\n"));
-            }
+            var result = ProgramRun.Run("txalign", args);
+            return (result.ExitCode, result.Out.Replace("\r\n", "\n"));
         }
 
         [Fact]

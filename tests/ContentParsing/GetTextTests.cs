@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -31,25 +30,7 @@ namespace Dorvevex.Tests.ContentParsing
             return File.ReadAllText(outPath).Replace("\r\n", "\n");
         }
 
-        internal static (int ExitCode, string Out, string Error) Run(params string[] args)
-        {
-            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
-            {
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-                StandardOutputEncoding = Encoding.UTF8
-            };
-            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GetText.dll"));
-            foreach (var arg in args)
-                start.ArgumentList.Add(arg);
-            using (var process = Process.Start(start))
-            {
-                var output = process.StandardOutput.ReadToEndAsync();
-                var error = process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                return (process.ExitCode, output.Result, error);
-            }
-        }
+        internal static (int ExitCode, string Out, string Error) Run(params string[] args) => ProgramRun.Run("GetText", args);
 
         [Fact]
         public void TextInUtf8()
