@@ -10,7 +10,8 @@ namespace Dorvevex.Alignment
     [DataContract]
     public enum OneSideEmptyFilter
     {
-        [EnumMember] None,
+        [EnumMember] NoFilter,
+        None = NoFilter,
         [EnumMember] NoText, // E.g. "100%" -> ""
         [EnumMember] NoAlphaNum, // E.g. "100%" -> "-"
         [EnumMember] NoAlpha, // E.g. "100%" -> "100%"
@@ -22,7 +23,8 @@ namespace Dorvevex.Alignment
     [DataContract]
     public enum SameTextFilter
     {
-        [EnumMember] None,
+        [EnumMember] NoFilter,
+        None = NoFilter,
         [EnumMember] Exact, // E.g. "100%" -> "100%"
         [EnumMember] NoCase, // E.g. "100%" -> "100%"
         [EnumMember] AlphaNum, // E.g. "100%" -> "100."
@@ -35,7 +37,8 @@ namespace Dorvevex.Alignment
     [DataContract]
     public enum RepeatSegmentFilter
     {
-        [EnumMember] None,
+        [EnumMember] NoFilter,
+        None = NoFilter,
         [EnumMember] Exact, // E.g. "100%" -> "100%"
         [EnumMember] NoCase, // E.g. "100%" -> "100%"
         [EnumMember] AlphaNum, // E.g. "100%" -> "100."
@@ -49,7 +52,8 @@ namespace Dorvevex.Alignment
     [DataContract]
     public enum LengthDifferenceFilter
     {
-        [EnumMember] None,
+        [EnumMember] NoFilter,
+        None = NoFilter,
 
         [EnumMember] Small,// ~2X
         [EnumMember] Large,// ~9X
@@ -63,7 +67,8 @@ namespace Dorvevex.Alignment
     [Flags]
     public enum SegmentRatioFilter
     {
-        [EnumMember] None = 0,
+        [EnumMember] NoFilter = 0,
+        None = NoFilter,
         [EnumMember] OneToTwo = 0x1,
         [EnumMember] OneToThree = 0x2,
 
@@ -81,7 +86,8 @@ namespace Dorvevex.Alignment
     /// </summary>
     public enum SegmentScoreFilter
     {
-        [EnumMember] None = 0,
+        [EnumMember] NoFilter = 0,
+        None = NoFilter,
         [EnumMember] Above40,
         [EnumMember] Above55,
         [EnumMember] Above70,
@@ -94,7 +100,8 @@ namespace Dorvevex.Alignment
     /// </summary>
     public enum RatioDifferenceFilter
     {
-        [EnumMember] None = 0,
+        [EnumMember] NoFilter = 0,
+        None = NoFilter,
         [EnumMember] AtLeastThree, // .33..3
         [EnumMember] AtLeastTwo, // .5..2
         [EnumMember] AtLeastOne, // 1..1
