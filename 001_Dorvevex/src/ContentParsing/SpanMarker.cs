@@ -152,7 +152,7 @@ namespace Dorvevex.ContentParsing
 	/// </summary>
 	public class HtmlSpanMarker : MarkupSpanMarker
 	{
-		private static readonly HashSet<string> _voidElements = new HashSet<string>
+		internal static readonly HashSet<string> VoidElements = new HashSet<string>
 		{ "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "param", "source", "track", "wbr" };
 
 		public HtmlSpanMarker(int pos, string tag) : base(pos, tag) { }
@@ -161,7 +161,7 @@ namespace Dorvevex.ContentParsing
 
 		public override bool IsZeroLenField
 		{
-			get { return base.IsZeroLenField || (!IsEndMarker && _voidElements.Contains(Name)); }
+			get { return base.IsZeroLenField || (!IsEndMarker && VoidElements.Contains(Name)); }
 		}
 	}
 

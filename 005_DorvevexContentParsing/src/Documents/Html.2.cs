@@ -42,11 +42,6 @@ namespace Dorvevex.ContentParsing.Documents
             "hr", "main", "nav", "ol", "tfoot", "ul", "video", "caption", "body"
         };
 
-        private static HashSet<string> VoidElementNames { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-        {
-            "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "source", "track", "wbr"
-        };
-
         public static void ExtractText(string inDocPath, string outTxtPath)
         {
             using (var writer = new StreamWriter(outTxtPath))
@@ -193,7 +188,7 @@ namespace Dorvevex.ContentParsing.Documents
                         ParseInline(childNode, handleText, handleMarkup);
 
                     // A void element has no end tag; "</br>" would be read back as a second <br>.
-                    if (!VoidElementNames.Contains(node.LocalName))
+                    if (!HtmlSpanMarker.VoidElements.Contains(node.LocalName))
                         handleMarkup?.Invoke("</" + node.LocalName + ">");
                 }
             }
