@@ -2,26 +2,20 @@ using System;
 using System.IO;
 using System.Text;
 using System.Xml;
-using Dorvevex.ContentParsing.Custom.InDesign;
+using Dorvevex.ContentParsing;
 
 namespace Dorvevex.IO.Deformatage {
     /// <summary>
     /// Text of InDesign documents for Deformateur, one paragraph a line: IDML packages through
-    /// IdmlContent, INX (InDesign Interchange XML) files through AsposeINX.
+    /// the Parser, INX (InDesign Interchange XML) files through AsposeINX.
     /// </summary>
     static class InDesign {
         public static Stream ExtractToStream(string idmlPath) {
-            return ToStream(handleText => ParseIdml(idmlPath, handleText));
+            return ToStream(handleText => Parser.ParseText(idmlPath, false, null, handleText));
         }
 
         public static void ExtractToTextFile(string idmlPath, string outputTextPath) {
-            ToTextFile(outputTextPath, handleText => ParseIdml(idmlPath, handleText));
-        }
-
-        static void ParseIdml(string idmlPath, Action<string> handleText) {
-            foreach (var text in IdmlContent.LoadFromIdmlFile(idmlPath).Content.Values) {
-                handleText(text);
-            }
+            Parser.ExtractText(idmlPath, outputTextPath, false, null, null);
         }
 
         public static class AsposeINX {
