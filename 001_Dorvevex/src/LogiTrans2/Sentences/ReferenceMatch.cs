@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using CultureInfo = System.Globalization.CultureInfo;
 using System.Linq;
 using System.Xml;
