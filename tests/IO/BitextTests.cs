@@ -32,7 +32,7 @@ namespace Dorvevex.Tests.IO
         }
 
         [Fact]
-        public void LoadNewXml() => AssertSegments(BitextDocLoader.LoadNew(WriteXml("a.xml", Seg(1, "Hello.", "Bonjour."))), "Hello.|Bonjour.");
+        public void LoadNewXml() => AssertSegments(BitextDocLoader.LoadNew(WriteXml("loaded.xml", Seg(1, "Hello.", "Bonjour."))), "Hello.|Bonjour.");
 
         [Fact]
         public void LoadNewTmx()
@@ -84,7 +84,7 @@ namespace Dorvevex.Tests.IO
 
         [Fact]
         public void LoadNewRefusesOtherExtensions()
-            => Assert.Contains("does not have a valid bitext file extension", Assert.ThrowsAny<System.Exception>(() => BitextDocLoader.LoadNew(Write("a.txt", "x"))).Message);
+            => Assert.Contains("does not have a valid bitext file extension", Assert.ThrowsAny<System.Exception>(() => BitextDocLoader.LoadNew(Write("not-a-bitext.txt", "x"))).Message);
 
         [Theory]
         [InlineData(false, "Old.|Vieux.", "New one.|Nouveau.")]
