@@ -5,10 +5,12 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Dorvevex.Integration;
 using Dorvevex.IO.FileMonitor;
+using Dorvevex.Tests.Spotting;
 using Xunit;
 
 namespace Dorvevex.Tests.IO
 {
+    [Collection(ProcessStateCollection.Name)]
     public class ModuleWatcherTests
     {
         [Fact]

@@ -6,8 +6,8 @@ using Xunit;
 namespace Dorvevex.Tests.Spotting
 {
     /// <summary>
-    /// Tests that change what the whole process shares (the console, the stop-word provider) run
-    /// alone.
+    /// Tests that change what the whole process shares (the console, the stop-word provider), or
+    /// that time the thread pool's work (the file monitor's batches), run alone.
     /// </summary>
     [CollectionDefinition(Name, DisableParallelization = true)]
     public class ProcessStateCollection
