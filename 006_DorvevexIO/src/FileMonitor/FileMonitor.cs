@@ -222,7 +222,8 @@ namespace Dorvevex.IO.FileMonitor {
             }
 
             this._watchers[submodulePath].Dispose();
-            this._watchers[submodulePath] = new FileSystemWatcher(submodulePath);
+            this._watchers[submodulePath] = LoadNewWatcher(submodulePath);
+            this._watchers[submodulePath].EnableRaisingEvents = this.IsListening;
         }
     }
 }
