@@ -226,5 +226,19 @@ namespace Dorvevex.Tests.ContentParsing
             Assert.Equal(expected, File.ReadAllText(created).Replace("\r\n", "\n"));
             Assert.Equal(expected, File.ReadAllText(reinserted).Replace("\r\n", "\n"));
         }
+
+        /// <summary>PO and YAML are plain text: Reinsert writes a translation's "&amp;" and "&lt;" as they are.</summary>
+        [Theory]
+        [InlineData(".po", "msgstr \"Tom & Jerry <3 Deuxième.\"")]
+        [InlineData(".yaml", "a: Tom & Jerry <3 Deuxième.")]
+        public void PlainTextSourceIsTranslated(string ext, string expected)
+        {
+            var source = Source(ext);
+            var sentences = new List<Sentence>();
+            var blocks = new List<Block>();
+            var review = Save(CreateUserDoc(source, sentences, blocks), "plain" + ext + ".docx");
+            var ltx = Ltx(source, sentences, blocks, review, new[] { "Tom & Jerry <3", "Deuxième.", "Troisième." }, "");
+            Assert.Contains(expected, File.ReadAllText(ReinsertionEngine.Reinsert(ltx, Directory.CreateTempSubdirectory().FullName)));
+        }
     }
 }

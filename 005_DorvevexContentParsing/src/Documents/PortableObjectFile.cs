@@ -107,7 +107,7 @@ namespace Dorvevex.ContentParsing.Documents
             {
                 var fileTransData = LogiTransData.LoadXml(Path.ChangeExtension(ltDocPath, ".xml"));
                 ApplyTranslatedContent(srcFileStream, outFilePath, fileTransData.SrcLang,
-                    new List<string>(Word.ReadTranslatedHtmlContent(ltDocPath).Select(f => f.TaggedText)));
+                    new List<string>(Word.ReadTranslatedHtmlContent(ltDocPath).Select(f => f.RawText)));
             }
         }
 

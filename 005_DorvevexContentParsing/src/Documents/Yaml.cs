@@ -126,7 +126,7 @@ namespace Dorvevex.ContentParsing.Documents
                 ParseYamlNodes(((YamlMappingNode)doc.RootNode).Children.Values, s =>
                 {
                     // we keep the trailing whitespace of the source text
-                    s.Value = content[index++].TaggedText.AddFinalWhitespaceFrom(s.Value);                    
+                    s.Value = content[index++].RawText.AddFinalWhitespaceFrom(s.Value);                    
                 });
             }
 

@@ -453,14 +453,17 @@ namespace Dorvevex.ContentParsing.Reinsertion
             }
             else
             {
-                // For non-Word formats, both inputs to the Parser are written to the temp folder
-                // under fixed names and deleted after the final file is produced.
+                // For non-Word formats, both inputs to the Parser, and the LTX beside the user
+                // document (where the PO reader reads its LogiTrans data), are written to the temp
+                // folder under fixed names and deleted after the final file is produced.
                 string userWordDocPath = Path.Combine(Path.GetTempPath(), $"{fileName}.LT.docx");
                 string sourceDocPath = Path.Combine(Path.GetTempPath(), Path.GetFileName(ltxData.SourceFilePath));
                 userDoc.Save(userWordDocPath);
                 File.WriteAllBytes(sourceDocPath, ltxData.SourceDocBin);
+                ltxData.SaveXml(Path.ChangeExtension(userWordDocPath, ".xml"));
                 Parser.ReinsertTranslation(userWordDocPath, sourceDocPath, userDocPath);
                 File.Delete(userWordDocPath);
+                File.Delete(Path.ChangeExtension(userWordDocPath, ".xml"));
                 File.Delete(sourceDocPath);
             }
             return userDocPath;
