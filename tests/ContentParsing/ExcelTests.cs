@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Aspose.Words.Tables;
+using DocumentFormat.OpenXml.Packaging;
 using Dorvevex.ContentParsing.Documents;
 using Dorvevex.ContentParsing.Reinsertion;
 using Dorvevex.Globalization;
@@ -15,6 +16,7 @@ using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Xunit;
+using X = DocumentFormat.OpenXml.Spreadsheet;
 
 namespace Dorvevex.Tests.ContentParsing
 {
@@ -86,6 +88,24 @@ namespace Dorvevex.Tests.ContentParsing
             var text = GetTextTests.GetText(GetTextTests.Write("book" + extension, Workbook(extension)));
 
             Assert.Equal(string.Concat(Visited.Select(t => t + "\n")), text);
+        }
+
+        /// <summary>A sheet without a default row height (no sheetFormatPr, which NPOI always writes):
+        /// its rows without a height of their own are shown, a hidden row is not.</summary>
+        [Fact]
+        public void GetTextGivesTheCellsOfRowsWithoutAnyHeight()
+        {
+            var path = Path.Combine(GetTextTests.Folder, "noheight.xlsx");
+            using (var doc = SpreadsheetDocument.Create(path, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
+            {
+                var part = doc.AddWorkbookPart();
+                var sheetPart = part.AddNewPart<WorksheetPart>();
+                X.Row Row(uint index, string text, bool hidden = false) => new X.Row(new X.Cell { DataType = X.CellValues.InlineString, InlineString = new X.InlineString(new X.Text(text)) }) { RowIndex = index, Hidden = hidden };
+                sheetPart.Worksheet = new X.Worksheet(new X.SheetData(Row(1, "Lion roars"), Row(2, "Wolf howls"), Row(3, "Hidden row", true)));
+                part.Workbook = new X.Workbook(new X.Sheets(new X.Sheet { Id = part.GetIdOfPart(sheetPart), SheetId = 1, Name = "Predators" }));
+            }
+
+            Assert.Equal("Predators\nLion roars\nWolf howls\n", GetTextTests.GetText(path));
         }
 
         static Language English => Languages.Ref["en"];

@@ -100,11 +100,15 @@ namespace Aspose.Cells
 
         internal Cells(ISheet sheet) { _sheet = sheet; }
 
-        /// <summary>Height in points; 0 for a hidden row.</summary>
+        /// <summary>Height in points; 0 for a hidden row (marked hidden, or given a height of 0). A row
+        /// without a height of its own has the sheet's default, else Excel's standard 15 points: a
+        /// .xlsx sheet may leave out its default (sheetFormatPr), and NPOI then gives such rows 0.</summary>
         public double GetRowHeight(int row)
         {
             var r = _sheet.GetRow(row);
-            return r == null ? _sheet.DefaultRowHeightInPoints : r.ZeroHeight ? 0 : r.HeightInPoints;
+            if (r == null || r is XSSFRow xssfRow && !xssfRow.ZeroHeight && !xssfRow.GetCTRow().IsSetHt())
+                return _sheet is XSSFSheet xssfSheet && !xssfSheet.GetCTWorksheet().IsSetSheetFormatPr() ? 15 : _sheet.DefaultRowHeightInPoints;
+            return r.ZeroHeight ? 0 : r.HeightInPoints;
         }
 
         /// <summary>Width in characters; 0 for a hidden column.</summary>
