@@ -1,6 +1,7 @@
 // Stands in for the LogiTerm web server, which is not available. Written from the client's calls
 // (001_Dorvevex/src/Net/ServerApiRequestManager.cs): opens the encrypted req= envelope, checks the
-// challenge response, runs the request and wraps the answer as the client reads it.
+// challenge response, runs the request and wraps the answer as the client reads it. Selection lists
+// and the BT languages are kept in memory here, terminology in TerminologyStore.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -18,6 +19,9 @@ namespace LogiTermServer
         private readonly byte[] _iv;
         private readonly string _challengeKey;
         private readonly TerminologyStore _store;
+        // Selection lists by identifier: name and content.
+        private readonly Dictionary<string, KeyValuePair<string, string>> _selectionLists = new Dictionary<string, KeyValuePair<string, string>>();
+        private string _languesBT = "";
 
         public ApiHandler(IConfiguration config)
         {
@@ -63,11 +67,17 @@ namespace LogiTermServer
                 {
                     // Raw calls: the client reads or saves the body as it is.
                     case "GetLogiTransMatches":
+                        return "";
                     case "GetDictionnary":
+                        return request["Src"] == null ? _store.Terms(Child(request, "Module"), Child(request, "Fields"))
+                                                      : _store.Pairs(Child(request, "Module"), Child(request, "Src"), Child(request, "Tgt"));
                     case "GetDictionnaryTerms":
-                        return request.InnerXml;
+                        return _store.Terms(Child(request, "Module"), Child(request, "Lang"));
                     case "GetModuleList":
+                    case "GetModuleAndComponentsList":
                         return Wrap(_store.ModuleList());
+                    case "GetTotalWords":
+                        return Wrap(_store.TotalWords().ToString());
                     case "GetTerminologyRecords":
                         return Wrap(_store.Records(Child(request, "Module"), null));
                     case "SearchTerminologyRecords":
@@ -84,12 +94,41 @@ namespace LogiTermServer
                         return Wrap(_store.Empty(Child(request, "Module")));
                     case "UserLogin":
                         return Wrap(Child(request, "Username").Length > 0 && Child(request, "Password").Length > 0 ? "OK" : "ERR");
+                    case "SetSelectionList":
+                        lock (_selectionLists)
+                            _selectionLists[Child(request, "ListIdentifier")] = new KeyValuePair<string, string>(
+                                Child(request, "ListName"), Encoding.UTF8.GetString(Convert.FromBase64String(Child(request, "ListContent"))));
+                        return Wrap("OK");
+                    case "GetSelectionList":
+                        return Wrap(TerminologyStore.Escape(SelectionList(Child(request, "ListIdentifier")).Value));
+                    case "GetAllSelectionLists":
+                        return Wrap(AllSelectionLists());
+                    case "SetLanguesBT":
+                        _languesBT = string.Join(";", Child(request, "Langues").Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+                        return Wrap("OK");
+                    case "GetLanguesBT":
+                        return Wrap(TerminologyStore.Escape(_languesBT));
+                    // The stand-in keeps no data for these: a query gets an empty answer, an action OK.
+                    case "GetServerMetadata":
+                    case "GetLatestClientVersion":
+                    case "GetUserInfo":
+                    case "GetUserInfoSAML":
+                    case "GetTerminologyTemplate":
+                    case "GetInclusionExclusionRules":
+                    case "GetBitextRecord":
+                    case "GetTableContent":
+                        return Wrap("");
+                    case "UpdateTransMem":
+                    case "ImportConfiguration":
+                    case "CreateProDB":
+                    case "UpdateProDb":
+                    case "FlushAllIndexes":
+                    case "AddTerminologyField":
+                    case "ClearTable":
+                    case "IsAnybodyHome":
+                        return Wrap("OK");
                     default:
-                        // Any other request is answered with what it sent; when it sent nothing, a
-                        // Get request gets an empty answer and any other OK.
-                        if (request != null && request.InnerXml.Length > 0)
-                            return Wrap(request.InnerXml);
-                        return Wrap(type.StartsWith("Get", StringComparison.Ordinal) ? "" : "OK");
+                        return Error("Unknown request: " + type);
                 }
             }
             catch (KeyNotFoundException ex)
@@ -116,6 +155,27 @@ namespace LogiTermServer
         private string ChallengeResponse(string challenge)
         {
             return Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(challenge + _challengeKey)));
+        }
+
+        private KeyValuePair<string, string> SelectionList(string identifier)
+        {
+            lock (_selectionLists)
+            {
+                if (_selectionLists.TryGetValue(identifier, out var list))
+                    return list;
+            }
+            throw new KeyNotFoundException("Unknown selection list: " + identifier);
+        }
+
+        private string AllSelectionLists()
+        {
+            var sb = new StringBuilder("<SelectionLists>");
+            lock (_selectionLists)
+            {
+                foreach (var list in _selectionLists)
+                    sb.Append("<SelectionList><ListIdentifier>" + TerminologyStore.Text(list.Key) + "</ListIdentifier><ListName>" + TerminologyStore.Text(list.Value.Key) + "</ListName></SelectionList>");
+            }
+            return sb.Append("</SelectionLists>").ToString();
         }
 
         private static string Child(XmlElement request, string name)

@@ -1,6 +1,7 @@
 // Stands in for the LogiTerm web server, which is not available. Written from the client's calls
-// (001_Dorvevex/src/Integration/TerminologyAPI.cs): terminology modules and their records, kept
-// in memory, in the reply shapes that the client reads.
+// (001_Dorvevex/src/Integration/TerminologyAPI.cs, LogiTermWebServer.cs): terminology modules and
+// their records, kept in memory, in the reply shapes that the client reads, with their word count
+// and dictionary terms.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,6 +96,67 @@ namespace LogiTermServer
             return "OK";
         }
 
+        /// <summary>
+        /// The words, split at white space, of every field of every stored record.
+        /// </summary>
+        public int TotalWords()
+        {
+            lock (_lock)
+                return _modules.Values.SelectMany(m => m.Records.Values).SelectMany(fields => fields)
+                               .Sum(f => f.Value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Length);
+        }
+
+        /// <summary>
+        /// The terms of the named fields (split by ';' or ',') in the records of the modules (codes
+        /// split the same way), one a line.
+        /// </summary>
+        public string Terms(string moduleCodes, string fieldNames)
+        {
+            var names = Split(fieldNames);
+            var sb = new StringBuilder();
+            lock (_lock)
+            {
+                foreach (var fields in RecordsOf(moduleCodes))
+                    foreach (var field in fields.Where(f => f.Value.Length > 0 && names.Contains(f.Key, StringComparer.OrdinalIgnoreCase)))
+                        sb.Append(field.Value + "\n");
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// The source and target terms, joined by a tab, of the records of the modules that hold
+        /// both, one pair a line.
+        /// </summary>
+        public string Pairs(string moduleCodes, string source, string target)
+        {
+            var sb = new StringBuilder();
+            lock (_lock)
+            {
+                foreach (var fields in RecordsOf(moduleCodes))
+                {
+                    string sourceTerm = Field(fields, source), targetTerm = Field(fields, target);
+                    if (!string.IsNullOrEmpty(sourceTerm) && !string.IsNullOrEmpty(targetTerm))
+                        sb.Append(sourceTerm + "\t" + targetTerm + "\n");
+                }
+            }
+            return sb.ToString();
+        }
+
+        private IEnumerable<List<KeyValuePair<string, string>>> RecordsOf(string moduleCodes)
+        {
+            return Split(moduleCodes).Select(Find).SelectMany(module => module.Records.Values).ToList();
+        }
+
+        private static string[] Split(string list)
+        {
+            return list.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        }
+
+        private static string Field(List<KeyValuePair<string, string>> fields, string name)
+        {
+            return fields.FirstOrDefault(f => string.Equals(f.Key, name, StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
         private Module Find(string moduleCode)
         {
             if (_modules.TryGetValue(moduleCode, out var module))
@@ -124,7 +186,7 @@ namespace LogiTermServer
         /// The client escapes every '&amp;' of a reply that holds no "&amp;amp;", so text without
         /// '&amp;' goes in CDATA and text with it is escaped.
         /// </summary>
-        private static string Text(string text)
+        internal static string Text(string text)
         {
             return text.Contains('&') ? Escape(text) : "<![CDATA[" + text + "]]>";
         }

@@ -113,6 +113,20 @@ namespace Dorvevex.Tests.Integration
         }
 
         [Fact]
+        public void KeepsSelectionListAndBtLanguages()
+        {
+            using (var server = new LogiTermStandIn())
+            {
+                var client = new LogiTermWebServer(server.BaseUrl);
+                client.SetSelectionList("L1", "Colours", "red\r\ngreen");
+                client.SetLanguesBT("ENG;FRA");
+
+                Assert.Equal(new[] { "red", "green" }, client.GetSelectionList("L1"));
+                Assert.Equal(new[] { "eng", "fra" }, client.GetLanguesBT().Select(l => l.LangCode));
+            }
+        }
+
+        [Fact]
         public void ServerErrorReplyThrows()
         {
             using (var server = new LogiTermStandIn())
