@@ -47,6 +47,21 @@ namespace Dorvevex.Tests.Core
         }
 
         [Fact]
+        public void TaggedTextRebuildsAnEndTagWithoutStartAfterALaterSpan()
+        {
+            // The </i> span starts at 0 but is found after the bold span.
+            var tt = TaggedText.Parse("a<b>x</b>y</i>z", TaggedTextParsingTool.Html);
+            Assert.Equal(new[] { 0, 1 }, tt.Spans.Select(s => s.Coordinate.Start));
+            Assert.EndsWith("a<b>x</b>y</i>z", tt.ToString());
+        }
+
+        [Fact]
+        public void TaggedTextKeepsWhitespaceAfterTheLastTag()
+        {
+            Assert.Equal("x ", TaggedText.Parse("<b>x</b> ", TaggedTextParsingTool.Html).Text);
+        }
+
+        [Fact]
         public void ReadsXliffUnits()
         {
             var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "a.xlf");

@@ -254,6 +254,7 @@ namespace Dorvevex.ContentParsing
 
 			public TaggedText Finalize()
 			{
+				FlushWsBuffer();
 				// Unclosed starts are closed at the end of the text with out-of-scope end markers,
 				// innermost first per tag name.
 				if (_startTags.Count > 0)
@@ -272,12 +273,13 @@ namespace Dorvevex.ContentParsing
 					}
 				}
 				var spans = new List<FormatSpan>();
-				// The span order follows the dictionary's enumeration of positions, which is
-				// usually, not provably, insertion order.
+				// Spans are collected in the dictionary's enumeration of positions, then stably
+				// ordered by start.
 				foreach (var offset in _markers.Keys)
 					foreach (var marker in _markers[offset])
 						if (_spanNdx.ContainsKey(marker))
 							spans.Add(_spanNdx[marker]);
+				spans = spans.OrderBy(s => s.Coordinate.Start).ToList();
 				return new TaggedText(_text.ToString(), _markers, spans);
 			}
 		}
