@@ -62,6 +62,17 @@ namespace Dorvevex.Tests.Core
         }
 
         [Fact]
+        public void SegmentsASentenceOpeningWithAnEmptyTagPair()
+        {
+            var markup = "<b><a name=\"t\"></a>Hi</b>. ";
+            var written = new StringBuilder();
+            var sentences = TaggedText.Parse(markup, TaggedTextParsingTool.Html).ParseSegmentedMarkup(Languages.Ref["en"], true,
+                (t, l) => new[] { t }, s => written.Append(s), s => written.Append(s));
+            Assert.Equal("Hi.", sentences.Single().Text);
+            Assert.Equal(markup, written.ToString());
+        }
+
+        [Fact]
         public void ReadsXliffUnits()
         {
             var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "a.xlf");

@@ -165,8 +165,10 @@ namespace Dorvevex.ContentParsing
 								writeTag(tags[t].Tag);
 							}
 							FormatSpan fs = tt.SpansByMarker[tags[t]];
-							// Span offsets are made relative to the sentence start.
-							sentSpans.Add(fs.Id, fs.OffsetSpan(sentStart));
+							// Span offsets are made relative to the sentence start. An empty tag
+							// pair has both its markers here, so its span is added once.
+							if (!sentSpans.ContainsKey(fs.Id))
+								sentSpans.Add(fs.Id, fs.OffsetSpan(sentStart));
 						}
 					}
 					writeText(sent[subStrPos].ToSafeXmlString());
