@@ -190,7 +190,7 @@ namespace Dorvevex.Globalization
             map.Add((char)0xFEC9, new char[] { });                  // Authentically Not Transliterated.
             map.Add((char)0xFECA, new char[] { });                  // Authentically Not Transliterated.
             map.Add((char)0xFECB, new char[] { });                  // Authentically Not Transliterated.
-            map.Add((char)0xFECC, new char[] { 'g', 'h' });          // Arabic Letter Ain Medial Form
+            map.Add((char)0xFECC, new char[] { });                  // Authentically Not Transliterated.
             map.Add((char)0xFECD, new char[] { 'g', 'h' });          // Arabic Letter Ghain Isolated Form
             map.Add((char)0xFECE, new char[] { 'g', 'h' });          // Arabic Letter Ghain Final Form
             map.Add((char)0xFECF, new char[] { 'g', 'h' });          // Arabic Letter Ghain Initial Form
