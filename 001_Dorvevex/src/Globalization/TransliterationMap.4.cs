@@ -348,9 +348,10 @@ namespace Dorvevex.Globalization
             map.Add('ᔸ', new char[] { 'y', 'w', 'o' });
             map.Add('ᔹ', new char[] { 'y', 'w', 'a' });
             map.Add('ᔺ', new char[] { 'y', 'w', 'a' });
-            // Sorting or range checks over the keys must not assume the codes are contiguous. The
-            // entries here skip a character, so iterating from the first key to the last would
-            // meet characters with no entry.
+            map.Add('ᔻ', new char[] { 'y', 'w', 'a' });
+            // Sorting or range checks over the keys must not assume the codes are contiguous. Other
+            // tables that fill the same map may leave gaps, so iterating from the first key to the
+            // last could meet characters with no entry.
             map.Add('ᔼ', new char[] { 'y', 'w', 'a' });
             map.Add('ᔽ', new char[] { 'y', 'w', 'a' });
             map.Add('ᔾ', new char[] { 'y' });
