@@ -82,8 +82,8 @@ namespace Dorvevex.Globalization
             map.Add( 'ↅ', new char[1] { '6' } );
             map.Add( 'ↆ', new char[1] { 'L' } );
             map.Add( 'ↇ', new char[2] { 'L', 'M' } );
-            map.Add( 'ↈ', new char[2] { 'L', 'M' } );
-            map.Add( '↉', new char[5] { ' ', '7', '/', '8', ' ' } );
+            map.Add( 'ↈ', new char[2] { 'C', 'M' } );
+            map.Add( '↉', new char[5] { ' ', '0', '/', '3', ' ' } );
             // The remaining characters at the end of this block have no Latin reading and are
             // blanked to a space.
             map.Add( '↊', new char[1] { ' ' } );
