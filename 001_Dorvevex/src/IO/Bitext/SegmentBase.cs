@@ -219,6 +219,7 @@ namespace Dorvevex.IO.Bitext
 			FormatAsFirstSegement();
 			SrcCodeInserts = SrcCodeInserts.ToTmxCodes();
 			TgtCodeInserts = TgtCodeInserts.ToTmxCodes();
+			_isTmxCodes = true;
 		}
 
 		/// <summary>
