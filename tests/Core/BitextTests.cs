@@ -83,6 +83,17 @@ namespace Dorvevex.Tests.Core
         }
 
         [Fact]
+        public void TmxUnitWithoutVariantIsRefused()
+        {
+            var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "a.tmx");
+            File.WriteAllText(path, "<tmx version=\"1.4\"><header srclang=\"en-US\"/><body>"
+                + "<tu><tuv xml:lang=\"en-US\"><seg>One</seg></tuv><tuv xml:lang=\"fr\"><seg>Un</seg></tuv></tu>"
+                + "<tu><prop type=\"p\">v</prop></tu></body></tmx>");
+            var load = Task.Run(() => Assert.Throws<BitextParsingException>(() => new TmxBitextDoc().Load(path)));
+            Assert.True(load.Wait(5000));
+        }
+
+        [Fact]
         public void ConvertsXmlToTmxAndTmxToXmlHtmAndTab()
         {
             var xml = WriteXmlBitext();

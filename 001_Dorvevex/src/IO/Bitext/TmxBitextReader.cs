@@ -259,6 +259,7 @@ namespace Dorvevex.IO.Bitext
             _attrBuf = new SegmentAttributeCollection();
             if (_xmlReader.ReadToFollowing("tu"))
             {
+                int tuDepth = _xmlReader.Depth;
                 // process the TU attributes into the segment attributes
                 if (_xmlReader.HasAttributes)
                 {
@@ -274,7 +275,7 @@ namespace Dorvevex.IO.Bitext
                 // move forward
                 _xmlReader.Read();
                 // read until we get to the first TUV element
-                while (_xmlReader.Name != "tuv")
+                while (_xmlReader.Name != "tuv" && _xmlReader.Depth > tuDepth)
                 {
                     switch (_xmlReader.Name)
                     {
@@ -299,6 +300,10 @@ namespace Dorvevex.IO.Bitext
                             _xmlReader.Read();
                             break;
                     }
+                }
+                if (_xmlReader.Depth <= tuDepth)
+                {
+                    throw new BitextParsingException("Invalid TMX content. (a translation unit has no \"tuv\" node)");
                 }
                 // find the current tuv data
                 _readSegMethod();
