@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Dorvevex.ContentParsing;
 using Dorvevex.Globalization;
 using Dorvevex.IO.Bitext;
@@ -42,6 +43,17 @@ namespace Dorvevex.Tests.Core
             Assert.Equal(SpanStyle.Italic, seg.TgtSpans.Single().Style);
             Assert.Equal(90, seg.Score);
             Assert.Equal("Deux", doc.Segments[1].TgtText);
+        }
+
+        [Fact]
+        public void ReadsXmlBitext13WithoutAnInnerMeta()
+        {
+            var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "a.xml");
+            File.WriteAllText(path, "<bitext version=\"1.3\"><bitext-meta><langsrc>en</langsrc><langtgt>fr</langtgt></bitext-meta><segments>"
+                + "<seg id=\"0\"><src>One</src><tgt>Un</tgt></seg></segments></bitext>");
+            var load = Task.Run(() => LoadXml(path));
+            Assert.True(load.Wait(5000));
+            Assert.Equal("Un", load.Result.Segments[0].TgtText);
         }
 
         [Fact]

@@ -268,7 +268,7 @@ namespace Dorvevex.IO.Bitext
 		{
 			this._xmlReader.Read();
 
-			while (this._xmlReader.Name != "meta" || this._xmlReader.NodeType != XmlNodeType.EndElement)
+			while ((this._xmlReader.Name != "meta" && this._xmlReader.Name != "bitext-meta") || this._xmlReader.NodeType != XmlNodeType.EndElement)
 			{
 				switch (this._xmlReader.Name)
 				{
