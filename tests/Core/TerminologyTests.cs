@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Xml;
+using System.Xml.Linq;
 using Dorvevex.IO.Terminology;
 using Xunit;
 
@@ -31,6 +33,16 @@ namespace Dorvevex.Tests.Core
             Assert.Contains("<td style=\"padding: 5px;\">tribunal</td>", html);
 
             Assert.Throws<TerminologyParsingException>(() => ClassicTerminologyParser.GetRecords("[ENG] heat pump", new[] { "ENG" }));
+        }
+
+        [Fact]
+        public void XmlExportOfAnAtSignFieldCodeIsWellFormed()
+        {
+            var xml = Path.Combine(Directory.CreateTempSubdirectory().FullName, "t.xml");
+            ClassicTerminologyParser.OutputAsXml(ClassicTerminologyParser.GetRecords("[ENG] court\n[@DOM] law\n[~]\n", new[] { "[A-Za-z_@]{1,30}" }), xml);
+
+            var field = XDocument.Load(xml).Root.Element("record").Elements().Last();
+            Assert.Equal(("@dom", "law"), (XmlConvert.DecodeName(field.Name.LocalName), field.Value));
         }
 
         [Fact]

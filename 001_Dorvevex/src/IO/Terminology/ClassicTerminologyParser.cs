@@ -153,9 +153,9 @@ namespace Dorvevex.IO.Terminology {
 						if(rec[field].Length > 0) {
 							// A "]]>" inside the value would end the CDATA section, so it is split
 							// across two sections.
-							sw.WriteLine("    <" + field + "><![CDATA[" + rec[field].Replace("]]>", "]]]]><![CDATA[>") + "]]></" + field + ">");
+							sw.WriteLine("    <" + System.Xml.XmlConvert.EncodeName(field) + "><![CDATA[" + rec[field].Replace("]]>", "]]]]><![CDATA[>") + "]]></" + System.Xml.XmlConvert.EncodeName(field) + ">");
 						} else {
-							sw.WriteLine("    <" + field + " />");
+							sw.WriteLine("    <" + System.Xml.XmlConvert.EncodeName(field) + " />");
 						}
 					}
 					sw.WriteLine("  </record>");
