@@ -113,6 +113,15 @@ namespace Dorvevex.Tests.Integration
         }
 
         [Fact]
+        public void LogsUserInWithAnAmpersandInThePassword()
+        {
+            using (var server = new LogiTermStandIn())
+            {
+                Assert.True(new LogiTermWebServer(server.BaseUrl).UserLogin("ana", "salt&pepper"));
+            }
+        }
+
+        [Fact]
         public void KeepsSelectionListAndBtLanguages()
         {
             using (var server = new LogiTermStandIn())

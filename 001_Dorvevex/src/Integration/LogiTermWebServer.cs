@@ -56,10 +56,10 @@ namespace Dorvevex.Integration
         
         public bool UserLogin(string sUsername, string sPassword)
         {
-            // Username and password go into the XML as they are, with no escaping, so a value
-            // holding '<' or '&' changes the request markup. The HashingTechnique element tells
+            // Username and password are escaped before they go into the XML, so a value
+            // holding '<' or '&' leaves the request markup intact. The HashingTechnique element tells
             // the server which hashing the client expects.
-            string sRetour = _svr.GetResponse("<Request type=\"UserLogin\"><Username>" + sUsername + "</Username><Password>" + sPassword + "</Password><HashingTechnique>SHA256</HashingTechnique></Request>");
+            string sRetour = _svr.GetResponse("<Request type=\"UserLogin\"><Username>" + System.Security.SecurityElement.Escape(sUsername) + "</Username><Password>" + System.Security.SecurityElement.Escape(sPassword) + "</Password><HashingTechnique>SHA256</HashingTechnique></Request>");
 
             // Only the exact string "OK" counts as success. Any other reply, including an empty
             // one, returns false.
@@ -131,7 +131,7 @@ namespace Dorvevex.Integration
 
         public String GetUserInfo(string sUsername)
         {
-            string sRetour = _svr.GetResponse("<Request type=\"GetUserInfo\"><Username>" + sUsername + "</Username></Request>");
+            string sRetour = _svr.GetResponse("<Request type=\"GetUserInfo\"><Username>" + System.Security.SecurityElement.Escape(sUsername) + "</Username></Request>");
 
             return sRetour;
         }
