@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Dorvevex.LogiTrans2;
+using Dorvevex.LogiTrans2.Sentences;
 using Dorvevex.Text.Segmentation;
 using Xunit;
 
@@ -45,6 +46,20 @@ namespace Dorvevex.Tests.LogiTrans2
             var streamed = LogiTransDataX.LoadXmlFile(path);
             Assert.Equal("Au revoir.", streamed.Segments.Single(s => s.PId == 2).AppliedText.Data);
             Assert.Equal("Bonjour grand monde.", streamed.Segments.Single(s => s.PId == 1).AppliedText.Data);
+        }
+
+        [Fact]
+        public void AppliedTextWithoutSpansDropsTheSpansOfTheEarlierOne()
+        {
+            var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "doc.ltx");
+            File.WriteAllText(path, Ltx);
+            var data = LogiTransData.LoadXml(path);
+
+            data.Segments[2].AppliedText = new AppliedText("Au revoir.", AppliedTextType.Text, new[] { FormatSpan.Create(0, 3, 6, "<b>", "</b>", SpanStyle.Bold) }, _ => false);
+            data.Segments[2].AppliedText = new AppliedText("Salut.", AppliedTextType.Text);
+            data.SaveXml(path);
+
+            Assert.Empty(LogiTransData.LoadXml(path).Segments[2].AppliedText.Spans);
         }
 
         [Fact]

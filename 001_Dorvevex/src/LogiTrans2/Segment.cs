@@ -92,10 +92,12 @@ namespace Dorvevex.LogiTrans2
             else
             {
                 appliedNode.InnerText = applied.Data;
-                // With no spans, old applied span nodes are left in place and may be read back on
+                // With no spans, old applied span nodes are cleared so they are not read back on
                 // the next load.
                 if (applied.Spans.Count > 0)
                     SetAppliedSpans();
+                else
+                    _spansNode?["AppliedText"]?.RemoveAll();
             }
             void SetAppliedSpans()
             {
