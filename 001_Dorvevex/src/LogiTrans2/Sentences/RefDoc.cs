@@ -19,9 +19,11 @@ namespace Dorvevex.LogiTrans2.Sentences
 
 		public int AddNewSegment(string src, string tgt)
 		{
-			// The new id is the current count, which can collide with an id already added through
+			// The new id starts at the current count and skips any id already added through
 			// AddSegment.
 			var refId = _queriables.Count;
+			while (_queriables.ContainsKey(refId) || _btSegs.ContainsKey(refId))
+				refId++;
 			var seg = new Segment(refId, src, tgt, Lang, TgtLang, new FormatSpan[0], new FormatSpan[0]);
 			AddSegment(seg);
 			return refId;
