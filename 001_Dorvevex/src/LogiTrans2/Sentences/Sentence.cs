@@ -411,7 +411,7 @@ namespace Dorvevex.LogiTrans2.Sentences
 			LoadWords(tokenCoords);
 			_wordCollection = new WordCollection(this);
 			// Only the exact code "eng" switches on lemmatization.
-			if (lang.LangCode == "eng")
+			if (lang != null && lang.LangCode == "eng")
 			{
 				_GetTerminologyTokens = GetCBEngLemmTokens;
 				_GetTerminologyTokenCoordinates = GetEnglishTerminologyTokenCoordinates;
