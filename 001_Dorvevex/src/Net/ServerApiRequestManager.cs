@@ -146,7 +146,7 @@ namespace Dorvevex.Net
                     {
                         using (var fs = System.IO.File.Open(sDownloadPath,
                                                                 bAppend ? System.IO.FileMode.Append : System.IO.FileMode.Create,
-                                                                System.IO.FileAccess.ReadWrite, System.IO.FileShare.None))
+                                                                System.IO.FileAccess.Write, System.IO.FileShare.None))
                         {
                             using (var sw = new StreamWriter(fs, utf_noBOM))
                             {
