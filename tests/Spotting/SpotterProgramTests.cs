@@ -72,6 +72,16 @@ namespace Dorvevex.Tests.Spotting
         }
 
         [Fact]
+        public void ConfigOptimizerAppendsToTheProgressLogOfAnEarlierRun()
+        {
+            var log = Path.Combine(Directory.CreateTempSubdirectory().FullName, "results");
+            new ConfigOptimizer(new[] { "--logProgressIn=" + log, "examples" }).PrintMemoryUsageReport();
+            new ConfigOptimizer(new[] { "--logProgressIn=" + log, "examples" }).PrintMemoryUsageReport();
+
+            Assert.Equal(2, File.ReadAllText(log + ".html").Split("Memory Used").Length - 1);
+        }
+
+        [Fact]
         public void MissingOptionPrintsTheUsage()
         {
             var output = new StringWriter();

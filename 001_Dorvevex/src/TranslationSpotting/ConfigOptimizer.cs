@@ -127,6 +127,7 @@ namespace Dorvevex.TranslationSpotting
 	  			// the failed match leaves no groups to read.
 	  			return;
 	  		}
+	  		configsToEvaluate = arg.ToLower();
 
 	  		bool around = matches.Groups[1].Value != "";
 	  		bool best = matches.Groups[2].Value != "";
@@ -169,9 +170,11 @@ namespace Dorvevex.TranslationSpotting
 		public void InterpretLogProgressOption(string logProgressOption)
 		{
 			this.logProgressIn = logProgressOption;
-			// The file is created anew when this option is parsed, so any HTML written by an
-			// earlier run with the same name is overwritten.
-			outputFile = File.CreateText(OutputFilePath());
+			// The file is opened for appending when this option is parsed, so any HTML written by an
+			// earlier run with the same name is kept.
+			StreamWriter writer = File.AppendText(OutputFilePath());
+			writer.AutoFlush = true;
+			outputFile = writer;
 
 			Console.WriteLine("\r\n\r\nAll ouptuts being redirected to file: " + OutputFilePath() + "\r\n");
 		}
