@@ -35,10 +35,10 @@ namespace Dorvevex.Alignment
         {
             return new ConcurrencyOptions()
             {
-                NumPreprocessingWorkers = Math.Max(Environment.ProcessorCount / 6, 1),
-                NumProcessingWorkers = Math.Max(Environment.ProcessorCount / 4, 1),
-                NumPostprocessingWorkers = Math.Max(Environment.ProcessorCount / 4, 1),
-                NumOutputWorkers = Math.Max(Environment.ProcessorCount / 9, 1)
+                NumPreprocessingWorkers = workers,
+                NumProcessingWorkers = workers,
+                NumPostprocessingWorkers = workers,
+                NumOutputWorkers = workers
             };
         }
         /// <summary>
