@@ -830,7 +830,7 @@ namespace Dorvevex.Alignment
         int firstSegment = Options.InsertFileNameAsFirstSegment ? 1 : 0;
         bool isTmx = (Options.OutputFormat == OutputFormat.Tmx);
 
-        var segList = new List<SegmentBase>();
+        var segList = new List<AlignmentMap>();
 
         Filter filter = _tools.GetFilterMethod();
         filter.RejectedSegment += (o, e) => this.OnRejectedSegment(e);
@@ -842,15 +842,13 @@ namespace Dorvevex.Alignment
             // isReverse makes each pair join its ids from last to first, so multi-sentence
             // segments read in document order again.
             var xmap = AlignmentMap.FromSfialOutput(sr.ReadLine(), isTmx, true);
-            // These ids are provisional, because the list is reversed afterwards. Segments are
-            // numbered as collected, before filtering.
-            SegmentBase seg = xmap.GetSegmentBase(segList.Count + firstSegment + _start, _srcEntries, _tgtEntries, _attributes, Options.RemoveBullets);
-            segList.Add(seg);
+            // Segments are built and numbered only after the list is reversed, in accepted order.
+            segList.Add(xmap);
           }
         }
 
-        // Reversing the collected segments restores document order before filtering and scoring.
-        var segEnumerator = segList.Reverse<SegmentBase>().GetEnumerator();
+        // Reversing the collected pairs restores document order before filtering and scoring.
+        var segEnumerator = segList.Reverse<AlignmentMap>().GetEnumerator();
 
         var segs = new List<SegmentBase>(segList.Count + firstSegment);
 
@@ -879,7 +877,7 @@ namespace Dorvevex.Alignment
         // when the filter rejects them.
         while (segs.Count <= limit && segEnumerator.MoveNext())
         {
-          SegmentBase x = segEnumerator.Current;
+          SegmentBase x = segEnumerator.Current.GetSegmentBase(segs.Count + _start, _srcEntries, _tgtEntries, _attributes, Options.RemoveBullets);
           if (x.SrcText.Length == 0 || x.TgtText.Length == 0)
             oneOneOneZero++;
           AddSegment(x);
@@ -889,7 +887,7 @@ namespace Dorvevex.Alignment
           throw new BadAlignmentException();
 
         while (segEnumerator.MoveNext())
-          AddSegment(segEnumerator.Current);
+          AddSegment(segEnumerator.Current.GetSegmentBase(segs.Count + _start, _srcEntries, _tgtEntries, _attributes, Options.RemoveBullets));
 
         if (scored == 0)
           throw new EmptyAlignmentException();
@@ -973,10 +971,13 @@ namespace Dorvevex.Alignment
         else
           lastWrite = file.LastWriteTime;
         //.PDF only gets extracted properly as a file path--(no data/pdfIndex overload)
-        string dataFile = Path.Combine(Path.GetTempPath(), Path.GetFileName(file.Name));
+        string dataDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        System.IO.Directory.CreateDirectory(dataDir);
+        string dataFile = Path.Combine(dataDir, Path.GetFileName(file.Name));
         File.WriteAllBytes(dataFile, file.Data);
         content = GetContentStream(dataFile);
         File.Delete(dataFile);
+        System.IO.Directory.Delete(dataDir, true);
       }
       else  //This is a required parameter for all jobs. (data OR path)
       {
@@ -1016,11 +1017,11 @@ namespace Dorvevex.Alignment
             string debugDir = Path.ChangeExtension(bitextPath, "sfial");
             System.IO.Directory.CreateDirectory(debugDir);
             File.WriteAllText(Path.Combine(debugDir, "output.txt"), new StreamReader(stdOutData).ReadToEnd());
-            File.Copy(srcPath, Path.Combine(debugDir, Path.GetFileName(srcPath)));
-            File.Copy(tgtPath, Path.Combine(debugDir, Path.GetFileName(tgtPath)));
+            File.Copy(srcPath, Path.Combine(debugDir, Path.GetFileName(srcPath)), true);
+            File.Copy(tgtPath, Path.Combine(debugDir, Path.GetFileName(tgtPath)), true);
             if (sfial.Exception == null)
             {
-              File.Copy(outPath, Path.Combine(debugDir, Path.GetFileName(outPath)));
+              File.Copy(outPath, Path.Combine(debugDir, Path.GetFileName(outPath)), true);
             }
           }
 

@@ -130,5 +130,23 @@ namespace Dorvevex.Tests.Alignment
             Assert.Equal("OK", Align(new AlignmentEngine { IgnoreReliabilityException = true }, options, task));
             Assert.Equal(13, File.ReadAllLines(task.Bitext).Length);
         }
+
+        [Fact]
+        public void RetryOnReversedInputKeepsAlignerFilesAndNumbersInDocumentOrder()
+        {
+            // Twelve short source sentences without counterpart before 25 pairs: the first twenty
+            // pairs fail the reliability check, the retry on reversed input passes it.
+            var extra = Enumerable.Range(1, 12).Select(i => string.Join(" ", Enumerable.Range(i, 3).Select(w => "word" + (char)('a' + w % 26))) + ".");
+            var source = extra.Concat(Enumerable.Range(1, 25).Select(i => "Item " + (1000 + i * 37) + " costs " + (5000 + i * 71) + " dollars.")).Append("ISO 9001:2015");
+            var target = Enumerable.Range(1, 25).Select(i => "Article " + (1000 + i * 37) + " coûte " + (5000 + i * 71) + " dollars.").Append("ISO 9001:2015");
+            var task = Task(TxalignTests.Folder(source.ToArray(), target.ToArray()));
+            var engine = new AlignmentEngine { SfialConfig = { KeepFiles = true } };
+            var rejected = new List<int>();
+            engine.RejectedSegment += (o, e) => rejected.Add(e.Segment.ID);
+            var options = new Options(OutputFormat.Tab, BreakOptions.P) { FilterOptions = new FilterOptions { SameText = SameTextFilter.Exact } };
+            Assert.Equal("OK", Align(engine, options, task));
+            Assert.Equal(new[] { 26 }, rejected);
+        }
+
     }
 }
