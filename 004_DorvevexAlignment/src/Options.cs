@@ -7,10 +7,11 @@ namespace Dorvevex.Alignment
 {
 
     /// <summary>
-    /// Serialized via DataContract; OutputFormat and BreakOptions are get-only and set only by the
-    /// constructor.
+    /// Serialized via DataContract; OutputFormat and BreakOptions have private setters and are set only by the
+    /// constructor or the serializer.
     /// </summary>
     [DataContract]
+    [KnownType(typeof(FilterOptions))]
     public class Options : IAlignmentOptions
     {
         /// <summary>
@@ -19,7 +20,7 @@ namespace Dorvevex.Alignment
         [DataMember]
         public OutputFormat OutputFormat
         {
-            get;
+            get; private set;
         }
 
         /// <summary>
@@ -40,7 +41,7 @@ namespace Dorvevex.Alignment
         [DataMember]
         public BreakOptions BreakOptions
         {
-            get;
+            get; private set;
         }
 
         /// <summary>

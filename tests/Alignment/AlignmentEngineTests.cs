@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Xml.Linq;
 using Dorvevex.Alignment;
 using Dorvevex.Globalization;
@@ -148,5 +149,16 @@ namespace Dorvevex.Tests.Alignment
             Assert.Equal(new[] { 26 }, rejected);
         }
 
+        [Fact]
+        public void OptionsRoundTripThroughDataContractSerializer()
+        {
+            var options = new Options(OutputFormat.Tmx, BreakOptions.All) { FilterOptions = new FilterOptions { SameText = SameTextFilter.Exact } };
+            var serializer = new DataContractSerializer(typeof(Options));
+            var stream = new MemoryStream();
+            serializer.WriteObject(stream, options);
+            stream.Position = 0;
+            var copy = (Options)serializer.ReadObject(stream);
+            Assert.Equal((OutputFormat.Tmx, BreakOptions.All, SameTextFilter.Exact), (copy.OutputFormat, copy.BreakOptions, copy.FilterOptions.SameText));
+        }
     }
 }
