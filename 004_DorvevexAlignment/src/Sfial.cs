@@ -177,8 +177,8 @@ namespace Dorvevex.Alignment
             // Without a rules directory the built-in rules are used for both languages.
             if (rulesDir == null)
             {
-                Src = Text.Segmentation.Srx.GetRules(sourceLang, breakOptions, userABBR[sourceLang]);
-                Tgt = Text.Segmentation.Srx.GetRules(targetLang, breakOptions, userABBR[targetLang]);
+                Src = Text.Segmentation.Srx.GetRules(sourceLang, breakOptions, userABBR?[sourceLang]);
+                Tgt = Text.Segmentation.Srx.GetRules(targetLang, breakOptions, userABBR?[targetLang]);
                 return;
             }
 
