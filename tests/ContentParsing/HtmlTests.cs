@@ -150,6 +150,24 @@ namespace Dorvevex.Tests.ContentParsing
                 File.ReadAllText(outPath, Encoding.Latin1));
         }
 
+        /// <summary>The older HTML reader leaves script code and preformatted text as they are, and a run without letters before a block stays.</summary>
+        [Fact]
+        public void HtmlWorkerKeepsScriptPreAndRunWithoutLetters()
+        {
+            const string page = "<html><head><title>T</title></head><body><div><script>// note\nvar s = 1;</script></div>"
+                + "<pre>Line one\n  Line two</pre><div>12 <b>3</b><p>Para.</p>Text.</div></body></html>";
+            var source = GetTextTests.Write("html-pre.html", page);
+            var texts = new List<string>();
+            HTML.ParseText(source, texts.Add);
+            var review = Path.Combine(GetTextTests.Folder, "html-pre.LT.docx");
+            HTML.CreateUserDoc(source, En, Segment, new List<Sentence>(), new List<Block>()).Save(review);
+            HTML.ReinsertTranslation(review, source, source + ".out.html");
+
+            Assert.Equal(new[] { "T", "Line one\n  Line two", "Para.", "Text." }, texts);
+            // The review document gives the line break back as CR LF.
+            Assert.Equal(page.Replace("one\n", "one\r\n"), File.ReadAllText(source + ".out.html"));
+        }
+
         /// <summary>The review document holds the text XML-escaped; both readers put it back into the title and a text node escaped once.</summary>
         [Fact]
         public void ReinsertedReviewDocumentEscapesTextOnce()

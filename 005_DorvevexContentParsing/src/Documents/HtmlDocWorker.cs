@@ -161,7 +161,7 @@ namespace Dorvevex.ContentParsing.Documents
             }
             var children = node.GetChildNodes();
 
-            var childs = new List<Node>(children.Where(x => !string.IsNullOrWhiteSpace(x.TextContent)));
+            var childs = new List<Node>(children.Where(x => !_invisibleTags.Contains(x.NodeName) && !string.IsNullOrWhiteSpace(x.TextContent)));
             if (childs.Count == 1)
             {
                 ProcessNode(childs[0]);
@@ -283,6 +283,10 @@ namespace Dorvevex.ContentParsing.Documents
 
         private static void CondenseWhiteSpace(Node node)
         {
+            if (string.Equals(node.NodeName, "pre", StringComparison.OrdinalIgnoreCase) || _invisibleTags.Contains(node.NodeName))
+            {
+                return;
+            }
             if (!node.HasChildNodes() && !string.IsNullOrWhiteSpace(node.NodeValue))
             {
                 node.NodeValue = FixWhiteSpace(node.NodeValue);
@@ -385,6 +389,7 @@ namespace Dorvevex.ContentParsing.Documents
                 }
                 taggedFragmentBuilder.Clear();
                 rawFragmentBuilder.Clear();
+                nodesToRemove.Clear();
             }
         }
 
