@@ -47,7 +47,7 @@ namespace Dorvevex.ContentParsing.Documents
                     if (src.InnerHTML == tgt.InnerHTML || tgt.TextContent.IsWhitespace())
                         handleText?.Invoke(src.TextContent);
                     else
-                        handleText?.Invoke(tgt.ToString());
+                        handleText?.Invoke(tgt.TextContent);
                 });
             }
         }

@@ -95,9 +95,6 @@ namespace Aspose.Html.Dom
         public Node InsertBefore(Node node, Node child) => Wrap(Inner.InsertBefore(node.Inner, child?.Inner));
 
         public Node RemoveChild(Node child) => Wrap(Inner.RemoveChild(child.Inner));
-
-        /// <summary>The node's text: a comment gives its data, an element the text it holds.</summary>
-        public override string ToString() => Inner.TextContent ?? string.Empty;
     }
 
     public class Element : Node
