@@ -227,6 +227,22 @@ namespace Dorvevex.Tests.ContentParsing
             Assert.Equal(expected, File.ReadAllText(reinserted).Replace("\r\n", "\n"));
         }
 
+        /// <summary>An untranslated PO entry keeps a multi-line msgid as it was and its plural forms empty.</summary>
+        [Fact]
+        public void PoKeepsMultiLineMsgidAndUntranslatedPluralForms()
+        {
+            var source = GetTextTests.Write("lines.po", "msgid \"\"\nmsgstr \"\"\n\"Plural-Forms: nplurals=2; plural=(n > 1);\\n\"\n\n"
+                + "msgid \"\"\n\"First line.\\n\"\n\"Second line.\"\nmsgstr \"\"\n\nmsgid \"One file.\"\nmsgid_plural \"Many files.\"\nmsgstr[0] \"\"\nmsgstr[1] \"\"\n");
+            var sentences = new List<Sentence>();
+            var blocks = new List<Block>();
+            var review = Save(CreateUserDoc(source, sentences, blocks), "lines.po.docx");
+            var ltx = Ltx(source, sentences, blocks, review, sentences.Select(s => s.Text).ToArray(), "");
+            var translated = File.ReadAllText(ReinsertionEngine.Reinsert(ltx, Directory.CreateTempSubdirectory().FullName));
+
+            Assert.Contains("msgid \"\"\n\"First line.\\n\"\n\"Second line.\"\nmsgstr", translated);
+            Assert.EndsWith("msgstr[0] \"\"\nmsgstr[1] \"\"\n", translated);
+        }
+
         /// <summary>PO and YAML are plain text: Reinsert writes a translation's "&amp;" and "&lt;" as they are.</summary>
         [Theory]
         [InlineData(".po", "msgstr \"Tom & Jerry <3 Deuxième.\"")]

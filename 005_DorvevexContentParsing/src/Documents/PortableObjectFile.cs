@@ -136,7 +136,7 @@ namespace Dorvevex.ContentParsing.Documents
 
                             for (var i = 0; i < msgstr.Length; i++)
                             {
-                                writer.Write(string.Format("msgstr[{0}] ", i) + GetMessageString(msgid, msgstr[i]));
+                                writer.Write(string.Format("msgstr[{0}] ", i) + GetMessageString(i == 0 ? msgid : msgid_p, msgstr[i]));
                                 index++;
                             }
                         }
@@ -306,9 +306,13 @@ namespace Dorvevex.ContentParsing.Documents
             var lines = msg.TrimEnd('\n').Split('\n');
 
             // A multi-line message is written as an empty first string followed by one quoted line
-            // per part, each ending in an escaped newline.
+            // per part, each ending in an escaped newline except an unterminated last part.
             if (lines.Length > 1)
-                return lines.Join("\\n");
+            {
+                var parts = msg.Split('\n');
+                var last = parts[parts.Length - 1];
+                return parts.Take(parts.Length - 1).Join("\\n") + (last.Length > 0 ? '"' + last.Unescape() + "\"\n" : "");
+            }
 
             const int maxLine = 80;
 
