@@ -169,6 +169,19 @@ namespace Dorvevex.Tests.ContentParsing
             Assert.Equal(xliff.Replace("</source>", "</source><target>BIG CAT</target>"), File.ReadAllText(source + ".out.xlf"));
         }
 
+        /// <summary>A unit's existing target, its text inside a wrapper, is rewritten with the wrapper once.</summary>
+        [Fact]
+        public void XliffRewritesAWrappedTargetOnce()
+        {
+            const string xliff = "<xliff version=\"1.2\" xmlns=\"urn:oasis:names:tc:xliff:document:1.2\"><file source-language=\"en\" target-language=\"fr\" datatype=\"plaintext\" original=\"a\"><body>"
+                + "<trans-unit id=\"1\"><source><g id=\"1\">Big cat.</g></source><target><g id=\"1\">Gros chat.</g></target></trans-unit></body></file></xliff>";
+            var source = GetTextTests.Write("wrapped.xlf", xliff);
+            var translated = Translate(new Document(Save(CreateUserDoc(source, new List<Sentence>(), new List<Block>()), "wrapped.xlf.docx")), "wrapped.LT.xlf.docx", t => t.ToUpperInvariant());
+            Parser.ReinsertTranslation(translated, source, source + ".out.xlf");
+
+            Assert.Equal(xliff.Replace("Gros chat.", "GROS CHAT."), File.ReadAllText(source + ".out.xlf"));
+        }
+
         /// <summary>
         /// The LTX of a source as the LTX application writes it (a version past 22015, which keeps
         /// the source and the review document): each sentence with its spans and translation, the

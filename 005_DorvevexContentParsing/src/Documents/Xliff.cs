@@ -176,6 +176,7 @@ namespace Dorvevex.ContentParsing.Documents
                         nodeToInsert = xlfDoc.CreateElement("target", unitNode.NamespaceURI);
                         unitNode.AppendChild(nodeToInsert);
                     }
+                    nodeToInsert = unitNode["target"];
                     XmlNode srcNodeToInsert = unitNode["seg-source"] != null ? unitNode["seg-source"] : unitNode["source"];
                     // The target is rebuilt from seg-source, or source if absent, so its wrapper
                     // structure matches before the text goes in.
