@@ -45,7 +45,7 @@ namespace Dorvevex.ContentParsing.Reinsertion
                 // The next span to match is always the one at index MatchedNodes.Count, because
                 // each match adds one entry. A footnote is matched only when that span is a
                 // placeholder; the footnote node is kept whole, with its note text inside it.
-                if (_fieldSpans.Count > 0 && _fieldSpans[_matchedNodes.Count].IsPlaceholder)
+                if (_matchedNodes.Count < _fieldSpans.Count && _fieldSpans[_matchedNodes.Count].IsPlaceholder)
                 {
                     _matchedNodes.Add(_fieldSpans[_matchedNodes.Count].Id, new List<Node>() { n });
                 }
@@ -78,7 +78,7 @@ namespace Dorvevex.ContentParsing.Reinsertion
 
                 // A field is matched only when the span at the current position is not a
                 // placeholder, which is the opposite of the rule for footnotes.
-                if (_fieldSpans.Count > 0 && !_fieldSpans[_matchedNodes.Count].IsPlaceholder)
+                if (_matchedNodes.Count < _fieldSpans.Count && !_fieldSpans[_matchedNodes.Count].IsPlaceholder)
                 {
                     _matchedNodes.Add(_fieldSpans[_matchedNodes.Count].Id, fieldNodes);
                 }
