@@ -172,8 +172,9 @@ namespace Dorvevex.IO
 
                 // Both streams are read to the end before WaitForExit, so the content is complete
                 // once the process has exited.
+                var errorsTask = process.StandardError.ReadToEndAsync();
                 content = process.StandardOutput.ReadToEnd();
-                errors = process.StandardError.ReadToEnd();
+                errors = errorsTask.Result;
                 process.WaitForExit();
             }
 
