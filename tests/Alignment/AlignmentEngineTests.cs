@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Xml.Linq;
 using Dorvevex.Alignment;
 using Dorvevex.Globalization;
@@ -129,6 +130,35 @@ namespace Dorvevex.Tests.Alignment
             var task = Task(folder);
             Assert.Equal("OK", Align(new AlignmentEngine { IgnoreReliabilityException = true }, options, task));
             Assert.Equal(13, File.ReadAllLines(task.Bitext).Length);
+        }
+
+        [Fact]
+        public void RetryOnReversedInputKeepsAlignerFilesAndNumbersInDocumentOrder()
+        {
+            // Twelve short source sentences without counterpart before 25 pairs: the first twenty
+            // pairs fail the reliability check, the retry on reversed input passes it.
+            var extra = Enumerable.Range(1, 12).Select(i => string.Join(" ", Enumerable.Range(i, 3).Select(w => "word" + (char)('a' + w % 26))) + ".");
+            var source = extra.Concat(Enumerable.Range(1, 25).Select(i => "Item " + (1000 + i * 37) + " costs " + (5000 + i * 71) + " dollars.")).Append("ISO 9001:2015");
+            var target = Enumerable.Range(1, 25).Select(i => "Article " + (1000 + i * 37) + " coûte " + (5000 + i * 71) + " dollars.").Append("ISO 9001:2015");
+            var task = Task(TxalignTests.Folder(source.ToArray(), target.ToArray()));
+            var engine = new AlignmentEngine { SfialConfig = { KeepFiles = true } };
+            var rejected = new List<int>();
+            engine.RejectedSegment += (o, e) => rejected.Add(e.Segment.ID);
+            var options = new Options(OutputFormat.Tab, BreakOptions.P) { FilterOptions = new FilterOptions { SameText = SameTextFilter.Exact } };
+            Assert.Equal("OK", Align(engine, options, task));
+            Assert.Equal(new[] { 26 }, rejected);
+        }
+
+        [Fact]
+        public void OptionsRoundTripThroughDataContractSerializer()
+        {
+            var options = new Options(OutputFormat.Tmx, BreakOptions.All) { FilterOptions = new FilterOptions { SameText = SameTextFilter.Exact } };
+            var serializer = new DataContractSerializer(typeof(Options));
+            var stream = new MemoryStream();
+            serializer.WriteObject(stream, options);
+            stream.Position = 0;
+            var copy = (Options)serializer.ReadObject(stream);
+            Assert.Equal((OutputFormat.Tmx, BreakOptions.All, SameTextFilter.Exact), (copy.OutputFormat, copy.BreakOptions, copy.FilterOptions.SameText));
         }
     }
 }

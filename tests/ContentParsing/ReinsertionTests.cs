@@ -169,6 +169,19 @@ namespace Dorvevex.Tests.ContentParsing
             Assert.Equal(xliff.Replace("</source>", "</source><target>BIG CAT</target>"), File.ReadAllText(source + ".out.xlf"));
         }
 
+        /// <summary>A unit's existing target, its text inside a wrapper, is rewritten with the wrapper once.</summary>
+        [Fact]
+        public void XliffRewritesAWrappedTargetOnce()
+        {
+            const string xliff = "<xliff version=\"1.2\" xmlns=\"urn:oasis:names:tc:xliff:document:1.2\"><file source-language=\"en\" target-language=\"fr\" datatype=\"plaintext\" original=\"a\"><body>"
+                + "<trans-unit id=\"1\"><source><g id=\"1\">Big cat.</g></source><target><g id=\"1\">Gros chat.</g></target></trans-unit></body></file></xliff>";
+            var source = GetTextTests.Write("wrapped.xlf", xliff);
+            var translated = Translate(new Document(Save(CreateUserDoc(source, new List<Sentence>(), new List<Block>()), "wrapped.xlf.docx")), "wrapped.LT.xlf.docx", t => t.ToUpperInvariant());
+            Parser.ReinsertTranslation(translated, source, source + ".out.xlf");
+
+            Assert.Equal(xliff.Replace("Gros chat.", "GROS CHAT."), File.ReadAllText(source + ".out.xlf"));
+        }
+
         /// <summary>
         /// The LTX of a source as the LTX application writes it (a version past 22015, which keeps
         /// the source and the review document): each sentence with its spans and translation, the
@@ -225,6 +238,22 @@ namespace Dorvevex.Tests.ContentParsing
             var expected = "<doc>\n  <p>Premier <b>gras</b>. Deuxième.</p>\n  <p>Troisième.</p>\n</doc>";
             Assert.Equal(expected, File.ReadAllText(created).Replace("\r\n", "\n"));
             Assert.Equal(expected, File.ReadAllText(reinserted).Replace("\r\n", "\n"));
+        }
+
+        /// <summary>An untranslated PO entry keeps a multi-line msgid as it was and its plural forms empty.</summary>
+        [Fact]
+        public void PoKeepsMultiLineMsgidAndUntranslatedPluralForms()
+        {
+            var source = GetTextTests.Write("lines.po", "msgid \"\"\nmsgstr \"\"\n\"Plural-Forms: nplurals=2; plural=(n > 1);\\n\"\n\n"
+                + "msgid \"\"\n\"First line.\\n\"\n\"Second line.\"\nmsgstr \"\"\n\nmsgid \"One file.\"\nmsgid_plural \"Many files.\"\nmsgstr[0] \"\"\nmsgstr[1] \"\"\n");
+            var sentences = new List<Sentence>();
+            var blocks = new List<Block>();
+            var review = Save(CreateUserDoc(source, sentences, blocks), "lines.po.docx");
+            var ltx = Ltx(source, sentences, blocks, review, sentences.Select(s => s.Text).ToArray(), "");
+            var translated = File.ReadAllText(ReinsertionEngine.Reinsert(ltx, Directory.CreateTempSubdirectory().FullName));
+
+            Assert.Contains("msgid \"\"\n\"First line.\\n\"\n\"Second line.\"\nmsgstr", translated);
+            Assert.EndsWith("msgstr[0] \"\"\nmsgstr[1] \"\"\n", translated);
         }
 
         /// <summary>PO and YAML are plain text: Reinsert writes a translation's "&amp;" and "&lt;" as they are.</summary>

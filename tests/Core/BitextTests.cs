@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Dorvevex.ContentParsing;
 using Dorvevex.Globalization;
 using Dorvevex.IO.Bitext;
@@ -45,6 +46,17 @@ namespace Dorvevex.Tests.Core
         }
 
         [Fact]
+        public void ReadsXmlBitext13WithoutAnInnerMeta()
+        {
+            var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "a.xml");
+            File.WriteAllText(path, "<bitext version=\"1.3\"><bitext-meta><langsrc>en</langsrc><langtgt>fr</langtgt></bitext-meta><segments>"
+                + "<seg id=\"0\"><src>One</src><tgt>Un</tgt></seg></segments></bitext>");
+            var load = Task.Run(() => LoadXml(path));
+            Assert.True(load.Wait(5000));
+            Assert.Equal("Un", load.Result.Segments[0].TgtText);
+        }
+
+        [Fact]
         public void XmlBitextSaveKeepsSegmentAttributesAndWritesXmlLang()
         {
             var path = WriteXmlBitext();
@@ -80,6 +92,17 @@ namespace Dorvevex.Tests.Core
             Assert.Equal((SpanStyle.Bold, 3, 4), (seg.TgtSpans[0].Style, seg.TgtSpans[0].Coordinate.Start, seg.TgtSpans[0].Coordinate.Length));
             Assert.Equal(new[] { "tmxattr-tuid", "match", "tmxnote" }, seg.Attributes);
             Assert.Equal(("Two", "Deux"), (doc.Segments[1].SrcText, doc.Segments[1].TgtText));
+        }
+
+        [Fact]
+        public void TmxUnitWithoutVariantIsRefused()
+        {
+            var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "a.tmx");
+            File.WriteAllText(path, "<tmx version=\"1.4\"><header srclang=\"en-US\"/><body>"
+                + "<tu><tuv xml:lang=\"en-US\"><seg>One</seg></tuv><tuv xml:lang=\"fr\"><seg>Un</seg></tuv></tu>"
+                + "<tu><prop type=\"p\">v</prop></tu></body></tmx>");
+            var load = Task.Run(() => Assert.Throws<BitextParsingException>(() => new TmxBitextDoc().Load(path)));
+            Assert.True(load.Wait(5000));
         }
 
         [Fact]
