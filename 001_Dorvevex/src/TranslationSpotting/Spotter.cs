@@ -379,8 +379,7 @@ namespace Dorvevex.TranslationSpotting
             }
             );
             ngramsSorted = sorted;
-            string aaa = "sortedNgrams=" + ObjectPrettyPrinter.Dump(ngramsSorted, false).FixNL();
-            Tracer.trace("Spotter.SortNgrams", aaa);
+            Tracer.trace("Spotter.SortNgrams", "sortedNgrams=" + ObjectPrettyPrinter.Dump(ngramsSorted, false).FixNL());
         }
 
         public void HighlightTargetSentences()
@@ -528,8 +527,8 @@ namespace Dorvevex.TranslationSpotting
             }
             );
             this.spottedTranslations = new List<KeyValuePair<string, int>>();
-            var foo = new List<KeyValuePair<string, int>>(this.rawSpottedTranslationsDictionary);
-            foo.Sort((KeyValuePair<string, int> firstPair, KeyValuePair<string, int> nextPair) =>
+            var sortedRawTranslations = new List<KeyValuePair<string, int>>(this.rawSpottedTranslationsDictionary);
+            sortedRawTranslations.Sort((KeyValuePair<string, int> firstPair, KeyValuePair<string, int> nextPair) =>
             {
                 string nextRawStem = this.cachedStemForRawSpottedTranslations[nextPair.Key];
                 int nextStemFrequency = this.stemmedSpottedTranslationsDictionary[nextRawStem];
@@ -542,8 +541,8 @@ namespace Dorvevex.TranslationSpotting
                     return -1;
                 }
                 else if (nextRawStem == firstRawStem) {
-                    var byOccurenceUnstemmed = firstPair.Key.Length.CompareTo(nextPair.Key.Length);
-                    return byOccurenceUnstemmed;
+                    var byShorterTranslation = firstPair.Key.Length.CompareTo(nextPair.Key.Length);
+                    return byShorterTranslation;
                 }
                 else {
                     // In theory, we want to favor long ngrams over short ones...
@@ -552,7 +551,7 @@ namespace Dorvevex.TranslationSpotting
                 }
             }
             );
-            this.spottedTranslations = foo;
+            this.spottedTranslations = sortedRawTranslations;
             // This re-sort by raw count discards most of the stem-based order above. List.Sort is
             // not stable, so entries with equal raw counts may not keep their earlier relative
             // order.
