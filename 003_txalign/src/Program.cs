@@ -78,10 +78,10 @@ namespace txalign
             string bitext = AlignmentEngine.GetBitextName(Path.GetFileName(sfile), slang, tlang, output);
             // The bilingual file is written beside the source document, named from its file name,
             // both languages and the format, e.g. "report.docx" in C:\work goes into C:\work.
-            String bdir = Path.Combine(Path.GetDirectoryName(sfile), bitext);
+            String bitextPath = Path.Combine(Path.GetDirectoryName(sfile), bitext);
             var filePairs = new List<AlignmentTask>
             {
-                new AlignmentTask(slang, sfile, tlang, tfile, bdir)
+                new AlignmentTask(slang, sfile, tlang, tfile, bitextPath)
             };
             
             Options opt = new Options(output, Dorvevex.Text.Segmentation.BreakOptions.P);
