@@ -149,7 +149,7 @@ namespace Dorvevex.Globalization
         /// lowercase, whereas the Latin table keeps the case of its input. A caller that compares
         /// results case-sensitively will see Georgian output as lowercase only.
         /// </summary>
-        private static void GetGeorgianExtendedCMap(Dictionary<char, char[]> map)
+        private static void GetGeorgianExtendedMap(Dictionary<char, char[]> map)
         {
             map.Add('Ა', new char[] { 'a' });
             map.Add('Ბ', new char[] { 'b' });

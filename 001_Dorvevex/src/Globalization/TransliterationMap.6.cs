@@ -528,7 +528,7 @@ namespace Dorvevex.Globalization
         /// through 8447 only, so it can share one map with the currency method, whose keys end at
         /// 8399.
         /// </summary>
-        private static void GetDiatricSymbolsMap(Dictionary<char, char[]> map)
+        private static void GetDiacriticalSymbolsMap(Dictionary<char, char[]> map)
         {
             // Combining Diacritical Marks for Symbols
             for (int i = 8400, j = 8447; i <= j; i++)
@@ -542,7 +542,7 @@ namespace Dorvevex.Globalization
         /// script) map to their plain Latin letter. Symbols with no letter equivalent become a
         /// space, and some abbreviations become padded tags.
         /// </summary>
-        private static void GetLletterSymbolsMap(Dictionary<char, char[]> map)
+        private static void GetLetterlikeSymbolsMap(Dictionary<char, char[]> map)
         {
             // Letter Like Symbols
             map.Add('℀', new char[1] { ' ' });

@@ -116,8 +116,8 @@ namespace Dorvevex.Globalization
 			// Cyrillic Extended-C
 			GetCyrillicExtendedCMap(map);
 
-			// Georgian Extended-C
-			GetGeorgianExtendedCMap(map);
+			// Georgian Extended
+			GetGeorgianExtendedMap(map);
 
 			// Latin Extended Additional
 			GetLatinExtAddMap(map);
@@ -135,10 +135,10 @@ namespace Dorvevex.Globalization
 			GetCurrencySymbolsMap(map);
 
 			// Diatricitical Symbols
-			GetDiatricSymbolsMap(map);
+			GetDiacriticalSymbolsMap(map);
 
 			// Letterlike Symbols
-			GetLletterSymbolsMap(map);
+			GetLetterlikeSymbolsMap(map);
 
 			// Number Forms
 			GetNumberFormsMap(map);
