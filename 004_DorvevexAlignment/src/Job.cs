@@ -1245,8 +1245,8 @@ namespace Dorvevex.Alignment
         srcData = CleanHeadings(srcData);
         tgtData = CleanHeadings(tgtData);
       }
-      var srcFormattedText = SegmentBase.ParseSegData(SegmentBase.ParseMethod.ChartedText, srcData);
-      var tgtFormattedText = SegmentBase.ParseSegData(SegmentBase.ParseMethod.ChartedText, tgtData);
+      var srcFormattedText = SegmentBase.ParseSegData(SegmentBase.ParseMethod.LogiTerm, srcData);
+      var tgtFormattedText = SegmentBase.ParseSegData(SegmentBase.ParseMethod.LogiTerm, tgtData);
 
       SegmentAttributeCollection allAttributes = new SegmentAttributeCollection();
       allAttributes.AddAttribute("match", matchRatio);

@@ -450,8 +450,7 @@ namespace Dorvevex.IO.Bitext
 		public enum ParseMethod
 		{
 			LogiTerm,
-			Tmx,
-			ChartedText = LogiTerm
+			Tmx
 		}
 	}
 }
