@@ -60,7 +60,7 @@ namespace Dorvevex.LogiTrans2
 					xRead.MoveToAttribute("filename");
 					ltData.SourceFilePath = xRead.ReadContentAsString();
 					xRead.MoveToAttribute("timestamp");
-					ltData.SourceTimestamp = (UnixTimestamp)(long)xRead.ReadContentAsInt();
+					ltData.SourceTimestamp = (UnixTimestamp)xRead.ReadContentAsInt();
 					xRead.MoveToElement();
 				}
 				else

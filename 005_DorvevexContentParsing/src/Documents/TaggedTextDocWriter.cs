@@ -255,9 +255,9 @@ namespace Dorvevex.ContentParsing.Documents
 
             // One extra slot is allocated, so the last entry stays null when the row count is
             // even.
-            string[] aListe = new string[(int)((tagWorkTbl.Rows.Count / 2)) + 1];
+            string[] aListe = new string[tagWorkTbl.Rows.Count / 2 + 1];
             for (int lig = 0; lig <= tagWorkTbl.Rows.Count - 1; lig += 2)
-                aListe[(int)(lig / 2)] = GetCellText(tagWorkTbl.Rows[lig + 1].Cells[_workingTextColNdx]);
+                aListe[lig / 2] = GetCellText(tagWorkTbl.Rows[lig + 1].Cells[_workingTextColNdx]);
 
             return aListe;
         }
@@ -289,7 +289,7 @@ namespace Dorvevex.ContentParsing.Documents
             // ltWorkDoc->sections(0)->body->tables(0)
             var tagWorkTbl = new Document(docFilePath).Sections[0].Body.Tables[0];
 
-            var trs = new List<TaggedTextDocSection>(Convert.ToInt32(tagWorkTbl.Rows.Count / 2));
+            var trs = new List<TaggedTextDocSection>(tagWorkTbl.Rows.Count / 2);
             for (int lig = 0; lig <= tagWorkTbl.Rows.Count - 1; lig += 2)
             {
                 var keyString = GetCellText(tagWorkTbl.Rows[lig].Cells[_keyTextColNdx]);

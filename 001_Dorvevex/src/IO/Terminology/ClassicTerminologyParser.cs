@@ -188,7 +188,7 @@ namespace Dorvevex.IO.Terminology {
 				// Integer division shares the width equally; for example 3 fields give 33% each,
 				// and an empty field list is not possible because Split always returns at least
 				// one element.
-				int ncol = Convert.ToInt32(100 / vchamps.GetLength(0));
+				int ncol = 100 / vchamps.GetLength(0);
 				for(int i = 0; i <= vchamps.GetUpperBound(0); i++) {
 					sw.WriteLine("<td width=\"" + ncol.ToString() + "%\" style=\"background-color: #cccccc; padding: 5px;\"><strong>" + WebUtility.HtmlEncode(vchamps[i]) + "</strong></td>");
 				}
