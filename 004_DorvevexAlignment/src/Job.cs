@@ -971,8 +971,7 @@ namespace Dorvevex.Alignment
         else
           lastWrite = file.LastWriteTime;
         //.PDF only gets extracted properly as a file path--(no data/pdfIndex overload)
-        string dataDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        System.IO.Directory.CreateDirectory(dataDir);
+        string dataDir = Dorvevex.IO.Directory.CreateWorkingFolder();
         string dataFile = Path.Combine(dataDir, Path.GetFileName(file.Name));
         File.WriteAllBytes(dataFile, file.Data);
         content = GetContentStream(dataFile);
