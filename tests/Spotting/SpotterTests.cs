@@ -46,6 +46,21 @@ namespace Dorvevex.Tests.Spotting
             Assert.Equal("About <b>" + term + "</b>.", spotter.sourceSentencesWithHighlightedTerm[0]);
         }
 
+        /// <summary>Without a source term, frequency alone ranks the n-grams; the source sentences stay as they are.</summary>
+        [Fact]
+        public void SpotterWorksWithoutASourceTerm()
+        {
+            var target = new[] { "Le rapport annuel est paru.", "Le budget fédéral est voté.", "Le plan vert est prêt.", "La loi sociale est lue.",
+                "Le rapport annuel est lu.", "Le budget fédéral est lu.", "Le plan vert est lu.", "La loi sociale est parue." };
+            var spotter = new Spotter("en", "fr");
+
+            var spotted = spotter.SpotTranslations(Pairs(target.Select(t => "About it.").ToArray(), target), null, Tuple.Create("en", "fr"));
+
+            Assert.True(spotter.spottedTranslations.Count > 3);
+            Assert.Equal("Le <b>rapport annuel</b> est paru.", spotted[0]);
+            Assert.Equal("About it.", spotter.sourceSentencesWithHighlightedTerm[0]);
+        }
+
         [Fact]
         public void TermExtractorRanksTheRecurringNgramFirst()
         {

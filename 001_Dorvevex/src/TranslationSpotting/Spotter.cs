@@ -398,7 +398,8 @@ namespace Dorvevex.TranslationSpotting
             foreach (string aSentence in sourceSentences) {
                 if (aSentence == null) { continue; }
                 string stripped = RemoveHighlights(aSentence);
-                stripped = highlighter.Highlight(sourceTerm, stripped);
+                // Without a source term there is nothing to highlight in the source.
+                if (sourceTerm != null) stripped = highlighter.Highlight(sourceTerm, stripped);
                 sourceSentencesWithHighlightedTerm.Add(stripped);
             }
         }
@@ -974,13 +975,13 @@ namespace Dorvevex.TranslationSpotting
                     // A number with whitespace on both sides in the source term loses that
                     // whitespace before it is matched. This change to sourceTerm persists across
                     // loop iterations.
-                    if (chiffres.IsMatch(sourceTerm))
+                    if (sourceTerm != null && chiffres.IsMatch(sourceTerm))
                     {
                         sourceTerm = Regex.Replace(sourceTerm, @"\s(\d+)\s", "$1");
                     }
                     // For terms that contain digits, non-numeric highlights are dropped and the
                     // term itself is highlighted where it appears literally.
-                    if (nombre.IsMatch(sourceTerm))
+                    if (sourceTerm != null && nombre.IsMatch(sourceTerm))
                     {
                         targetSentencesWithSpottings[z] = Regex.Replace(targetSentencesWithSpottings[z], @"<b>(\D+)</b>", "$1");
                         targetSentencesWithSpottings[z] = Regex.Replace(targetSentencesWithSpottings[z], Regex.Escape(sourceTerm), "<b>" + sourceTerm + "</b>");
