@@ -82,6 +82,20 @@ namespace Dorvevex.Tests.Spotting
         }
 
         [Fact]
+        public void ConfigOptimizerThrowsOnAUsageErrorWhenAskedTo()
+        {
+            ConfigOptimizer.throwExceptionUponUsageerror = true;
+            try
+            {
+                Assert.Throws<ConfigOptimizerException>(() => new ConfigOptimizer(new string[0]));
+            }
+            finally
+            {
+                ConfigOptimizer.throwExceptionUponUsageerror = false;
+            }
+        }
+
+        [Fact]
         public void MissingOptionPrintsTheUsage()
         {
             var output = new StringWriter();

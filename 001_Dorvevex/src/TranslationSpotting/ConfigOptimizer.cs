@@ -40,10 +40,11 @@ namespace Dorvevex.TranslationSpotting
 		///   <para>
 		///     NOTE: Set this option to true if you are calling ConfigOptimizer
 		///     from a test suite, so that malformed arguments to
-		///     ConfigOptimizer make the tests fail.
+		///     ConfigOptimizer make the tests fail. It is static, so it is set
+		///     before the constructor parses the arguments.
 		///   </para>
 		/// </summary>
-		public bool throwExceptionUponUsageerror = false;
+		public static bool throwExceptionUponUsageerror = false;
 
 		public bool help = false;
 
