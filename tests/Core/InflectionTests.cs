@@ -24,12 +24,14 @@ namespace Dorvevex.Tests.Core
                 ("RUS", "новая книга учителя", "новые книги учителя"), ("RUS", "стол", "столы"),
                 ("ITA", "casa", "casa"), ("ENG", "file, folder", "file, folder"), ("ENG", "a b c d e f g h", "a b c d e f g h"));
             Assert.Equal(Tuple.Create("files", "fichiers"), Pluralizer.PluralizeTermPair("file", "fichier", "ENG", "fra"));
+            // Pluralizer stops at punctuation; the French rules alone keep a comma after the last word they change.
+            Assert.Equal("pommes, poire", FrenchPluralizer.PluralizeTerm("pomme, poire"));
         }
 
         [Fact]
         public void PluralsKeepTheCaseOfTheWord()
         {
-            AssertPlurals(("ENG", "Security Policy", "Security Policies"), ("ENG", "CITY", "CITIES"), ("ENG", "Child", "Children"),
+            AssertPlurals(("ENG", "Security Policy", "Security Policies"), ("ENG", "CITY", "CITIES"), ("ENG", "Child", "Children"), ("ENG", "Step On Line", "Steps On Line"),
                 ("FRA", "Cheval", "Chevaux"), ("ESP", "LUZ", "LUCES"), ("POR", "Ação", "Ações"));
         }
 

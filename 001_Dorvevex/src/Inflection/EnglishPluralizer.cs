@@ -177,7 +177,7 @@ namespace Dorvevex.Inflection {
             // word. For example, "Step on Line" becomes "Steps on Line" and "Cost per Unit"
             // becomes "Costs per Unit". This check runs before the third-word check, so the
             // earliest preposition decides which word changes.
-            if (words.Length >= 2 && _specialPrepositions.Contains(words[1])) {
+            if (words.Length >= 2 && _specialPrepositions.Contains(words[1].ToLower())) {
                 // The all-caps flag is computed from the whole term, not the single word. This is
                 // so a fully upper-case term still gets its chosen word pluralized; see the
                 // acronym check in PluralizeWord.
@@ -188,7 +188,7 @@ namespace Dorvevex.Inflection {
             // With a two-word head before the preposition, the second word is the noun to change.
             // For example, "Test Step on Line" becomes "Test Steps on Line". Terms with fewer than
             // three words skip this check.
-            if (words.Length >= 3 && _specialPrepositions.Contains(words[2])) {
+            if (words.Length >= 3 && _specialPrepositions.Contains(words[2].ToLower())) {
                 words[1] = PluralizeWord(words[1], term == term.ToUpper());
                 return String.Join(" ", words);
             }

@@ -470,7 +470,7 @@ fondamentalement	fondamentalement";
 				}
 				if (word.EndsWith(",")) {
 					// If a word is followed by a comma, this is the last word we pluralize
-					words[i] = PluralizeWord(word.Substring(0, word.Length - 1), term == term.ToUpper());
+					words[i] = PluralizeWord(word.Substring(0, word.Length - 1), term == term.ToUpper()) + ",";
 					break;
 				}
 				if (word.EndsWith(".") || word.Length == 1) {
