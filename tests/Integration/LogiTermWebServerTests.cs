@@ -52,11 +52,13 @@ namespace Dorvevex.Tests.Integration
                 var api = new TerminologyAPI(server.BaseUrl);
                 var module = api.GetModuleList()["Terminology"];
                 api.CreateTerminologyRecord(module, Record("heat pump", "thermopompe"));
-                string id = api.CreateTerminologyRecord(module, Record("water heater", "chauffe-eau"));
+                string id = api.CreateTerminologyRecord(module, Record("water heater & <tank>", "chauffe-eau"));
 
                 var found = api.SearchTerminologyRecords(module, new[] { new SearchParameter("ENG", "heater"), new SearchParameter("FRA", "eau") });
 
                 Assert.Equal(id, Assert.Single(found).HashCode);
+                // The query's markup characters are text.
+                Assert.Equal(id, Assert.Single(api.SearchTerminologyRecords(module, new[] { new SearchParameter("ENG", "& <tank>") })).HashCode);
             }
         }
 

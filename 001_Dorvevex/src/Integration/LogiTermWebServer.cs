@@ -319,7 +319,7 @@ namespace Dorvevex.Integration
         {
             string sRetour = _svr.GetResponse("<Request type=\"SearchTerminologyRecords\">" +
                 "<Module>" + sModule + "</Module>" +
-                "<Query>" + sQuery + "</Query>" +
+                "<Query>" + System.Security.SecurityElement.Escape(sQuery) + "</Query>" +
                 "</Request>");
 
             return sRetour;
