@@ -34,5 +34,32 @@ namespace Dorvevex.Tests.IO
             Assert.Equal(new[] { "a.txt", "b.txt" }, batch.Select(e => e.NomFichier).Distinct().OrderBy(n => n));
             Assert.Contains(batch, e => e.NomFichier == "a.txt" && e.Changement == "Created" && e.Directory == folder);
         }
+
+        /// <summary>A handler that throws does not stop later batches, and a stopped watcher listens again when restarted.</summary>
+        [Fact]
+        public void KeepsDeliveringAfterAFailingHandlerAndARestart()
+        {
+            var folder = Directory.CreateTempSubdirectory().FullName;
+            var watcher = new ModuleWatcher(new ModuleInfo("Glossary", "G1", ModuleType.Terminology, new Regex(@"\.txt$"), null), new[] { folder }) { Delay = 500 };
+            var names = new List<string>();
+            watcher.ContentChanged += (sender, e) =>
+            {
+                lock (names) names.AddRange(e.GetSousModuleEvents().Select(ev => ev.NomFichier));
+                if (e.GetSousModuleEvents().Any(ev => ev.NomFichier == "a.txt")) throw new IOException("handler failed");
+            };
+            watcher.StartListening();
+            File.WriteAllText(Path.Combine(folder, "a.txt"), "a");
+            Thread.Sleep(1500);
+            File.WriteAllText(Path.Combine(folder, "b.txt"), "b");
+            Thread.Sleep(1500);
+            watcher.StopListening();
+            watcher.StartListening();
+            File.WriteAllText(Path.Combine(folder, "c.txt"), "c");
+            Thread.Sleep(1500);
+            watcher.StopListening();
+
+            Assert.Equal(new[] { "a.txt", "b.txt", "c.txt" }, names.Distinct());
+            Assert.False(watcher.IsListening);
+        }
     }
 }

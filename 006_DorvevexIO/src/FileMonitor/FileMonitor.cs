@@ -164,15 +164,23 @@ namespace Dorvevex.IO.FileMonitor {
                 }
 
                 if (oEvents.Count > 0) {
-                    this.ContentChanged?.Invoke(this, new ContentChangedEventArgs(oEvents));
+                    // A failing handler must not end the loop, or no later batch is delivered.
+                    try {
+                        this.ContentChanged?.Invoke(this, new ContentChangedEventArgs(oEvents));
+                    } catch (Exception ex) {
+                        Trace.WriteLine(ex);
+                    }
                 }
             }
         }
 
         public void StopListening() {
-            foreach (FileSystemWatcher fileWatcher in this._watchers.Values) {
+            // Each disposed watcher is replaced by a new one, so StartListening can enable it again.
+            foreach (string sousModule in this._watchers.Keys.ToList()) {
+                FileSystemWatcher fileWatcher = this._watchers[sousModule];
                 fileWatcher.EnableRaisingEvents = false;
                 fileWatcher.Dispose();
+                this._watchers[sousModule] = LoadNewWatcher(sousModule);
             }
 
             // Waiting one Delay before clearing IsListening gives the listener a pass to deliver
