@@ -217,12 +217,13 @@ namespace Dorvevex.ContentParsing
 
             /// <summary>
             /// Preset for building the user document: field boundaries and notes are always marked,
-            /// comments and field data follow the arguments.
+            /// comments and field data follow the arguments. Empty lines are kept, so the markers
+            /// of a paragraph without text are dropped at its end.
             /// </summary>
             public static WordDocParsing LtUserDoc(bool doComments = false, bool doFieldData = false, bool isProtectedForm = false)
             {
                 return new WordDocParsing {
-                    SuppressEmptyLines = true,
+                    SuppressEmptyLines = false,
                     HeaderFooterTreatment = SectionTreatment.InFlow,
                     ShapeTreatment = SectionTreatment.InFlow,
                     MarkFieldBoundaries = true,
@@ -237,7 +238,7 @@ namespace Dorvevex.ContentParsing
 
             /// <summary>
             /// Same as LtUserDoc except that field boundaries and notes are not marked, since only
-            /// plain text is produced.
+            /// plain text is produced, and empty lines are suppressed.
             /// </summary>
             public static WordDocParsing LtText(bool doComments = false, bool doFieldData = false, bool isProtectedForm = false)
             {
@@ -579,9 +580,10 @@ namespace Dorvevex.ContentParsing
                             }
                         }
                     }
-                    _fieldMarkers.Clear();
                     _tRuns.Clear();
                 }
+                // A paragraph without gathered runs may still hold field or footnote markers.
+                _fieldMarkers.Clear();
             }
 
             // wsOffset - Current offset of segment in paragraph. Used to find offset

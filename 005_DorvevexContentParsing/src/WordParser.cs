@@ -71,16 +71,15 @@ namespace Dorvevex.ContentParsing
                 _OnHeaderFooterStart = OnHeaderFooterStartGather;
             }
 
-            // Without comment output the comment list is null, so HasComments and the range
-            // markers would fail on it.
-            if (opt.OutputComments)
+            // Without comment output or boundary marks the comment list is null, so HasComments
+            // would fail on it. The range markers number the comments gathered here.
+            if (opt.OutputComments || opt.MarkCommentBoundaries)
             {
                 _comments = new List<Comment>();
                 _OnCommentStart = OnCommentStartGather;
             }
 
-            // Boundary markers read _comments.Count, so MarkCommentBoundaries needs OutputComments
-            // too.
+            // Boundary markers read _comments.Count.
             if (opt.MarkCommentBoundaries)
             {
                 _OnCommentRangeStart = OnCommentRangeStartMark;
@@ -436,7 +435,18 @@ namespace Dorvevex.ContentParsing
         }
         VisitorAction OnFieldStartMarkedWithData(FieldStart fieldStart)
         {
-            _HandleFieldLimit(fieldStart, _lineBuilder);
+            // As in OnFieldStartMarked, only supported fields are marked, and the moved start of a
+            // split field only once; its code was already output before the move.
+            if (!_isDeactivated && IsSupported(fieldStart.FieldType))
+                if (_cachedField == null)
+                {
+                    _HandleFieldLimit(fieldStart, _lineBuilder);
+                }
+                else
+                {
+                    _cachedField = null;
+                    return OnFieldStart(fieldStart);
+                }
             return VisitorAction.Continue;
         }
         VisitorAction OnFieldStartMarked(FieldStart fieldStart)
@@ -498,6 +508,8 @@ namespace Dorvevex.ContentParsing
         }
         VisitorAction OnFieldSeparatorWithData(FieldSeparator fieldSeparator)
         {
+            // While text is off (the moved code of a split field), no separator is output.
+            if (_isDeactivated) return OnFieldSeparator(fieldSeparator);
             _lineBuilder.Append('\x0b');
             return VisitorAction.Continue;
         }
@@ -532,14 +544,16 @@ namespace Dorvevex.ContentParsing
         VisitorAction OnFieldEndFix(FieldEnd fieldEnd)
         {
             // A field end at the start of a paragraph is moved to the end of the previous
-            // paragraph so the end mark lands on the line holding the field text, which is then
-            // flushed.
+            // paragraph. The line holding the field text is already out, so the end mark, which
+            // the empty line keeps out, is written on a line of its own.
             if (fieldEnd.PreviousSibling == null && IsSupported(fieldEnd.FieldType))
             {
                 var hereTo = (CompositeNode)fieldEnd.ParentNode.PreviousSibling;
                 fieldEnd.Remove();
                 hereTo.AppendChild(fieldEnd);
                 var outcome = _OnFieldEnd(fieldEnd);
+                if (_opt.MarkFieldBoundaries && _lineBuilder.Length == 0 && _OnRun == OnRunDoText)
+                    _HandleFieldLimit(fieldEnd, _lineBuilder);
                 _OutputLine();
                 return outcome;
             }

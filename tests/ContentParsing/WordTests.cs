@@ -91,5 +91,58 @@ namespace Dorvevex.Tests.ContentParsing
             // Each file's name is a hidden bold heading.
             Assert.Equal(files, doc.GetChildNodes(Aspose.Words.NodeType.Run, true).Cast<Aspose.Words.Run>().Where(r => r.Font.Hidden && r.Font.Bold).Select(r => r.Text));
         }
+
+        /// <summary>The lines of a Word file with a table of contents split over paragraphs (its end opens the paragraph after the
+        /// last entry) and a PAGE field, through the user-document options, field data left out and given.</summary>
+        [Fact]
+        public void FieldMarksStayBalancedAroundASplitTableOfContents()
+        {
+            const string begin = "<w:r><w:fldChar w:fldCharType=\"begin\"/></w:r>", separate = "<w:r><w:fldChar w:fldCharType=\"separate\"/></w:r>",
+                end = "<w:r><w:fldChar w:fldCharType=\"end\"/></w:r>";
+            string code(string c) => $"<w:r><w:instrText xml:space=\"preserve\"> {c} </w:instrText></w:r>";
+            var path = Docx("toc.docx", P("Contents") + "<w:p>" + begin + code("TOC \\o \"1-3\"") + separate + "</w:p>" + P("Intro 1") + P("Body 2")
+                + "<w:p>" + end + "<w:r><w:t>After.</w:t></w:r></w:p>"
+                + "<w:p><w:r><w:t xml:space=\"preserve\">See </w:t></w:r>" + begin + code("PAGE") + separate + "<w:r><w:t>3</w:t></w:r>" + end + "<w:r><w:t xml:space=\"preserve\"> here.</w:t></w:r></w:p>");
+            List<string> Lines(bool fieldData)
+            {
+                var lines = new List<string>();
+                Dorvevex.ContentParsing.WordDocParser.ParseText(new Aspose.Words.Document(path), Dorvevex.ContentParsing.WordDocParser.WordDocParsing.LtUserDoc(false, fieldData), lines.Add);
+                return lines;
+            }
+
+            Assert.Equal(new[] { "Contents", "{¤", "Intro 1", "Body 2", "¤}", "After.", "See 3 here." }, Lines(false));
+            // With field data, only the table of contents is marked, and its code comes once, before the separator's line break.
+            Assert.Equal(new[] { "Contents", "{¤ TOC \\o \"1-3\" ", "", "Intro 1", "Body 2", "¤}", "After.", "See  PAGE ", "3 here." }, Lines(true));
+        }
+
+        /// <summary>A footnote reference alone in its paragraph: the next paragraph's sentence gets no footnote placeholder.</summary>
+        [Fact]
+        public void AParagraphWithoutTextKeepsItsMarkersToItself()
+        {
+            var path = Docx("note-alone.docx", "<w:p><w:r><w:footnoteReference w:id=\"1\"/></w:r></w:p>" + P("Plain text here."),
+                footnotes: "<w:footnote w:id=\"1\">" + P("The note.") + "</w:footnote>");
+            var sentences = new List<Dorvevex.LogiTrans2.Sentences.Sentence>();
+
+            Dorvevex.ContentParsing.WordDocParser.CreateUserDoc(path, Dorvevex.Globalization.Languages.Ref["en"], (text, lang) => new[] { text }, sentences, new List<Dorvevex.LogiTrans2.Block>());
+
+            Assert.Equal(new[] { "Plain text here.", "The note." }, sentences.Select(s => s.Text));
+            Assert.Empty(sentences[0].Spans);
+        }
+
+        /// <summary>Comment boundaries are marked, numbered from 0, when the comments themselves are not output.</summary>
+        [Fact]
+        public void CommentBoundariesAreMarkedWithoutTheComments()
+        {
+            var path = Docx("comment.docx", "<w:p><w:commentRangeStart w:id=\"0\"/><w:r><w:t>Hello world.</w:t></w:r><w:commentRangeEnd w:id=\"0\"/><w:r><w:commentReference w:id=\"0\"/></w:r></w:p>");
+            using (var doc = WordprocessingDocument.Open(path, true))
+                doc.MainDocumentPart.AddNewPart<WordprocessingCommentsPart>().Comments = new W.Comments($"<w:comments {Ns}><w:comment w:id=\"0\" w:author=\"A\">{P("A remark.")}</w:comment></w:comments>");
+            var options = Dorvevex.ContentParsing.WordDocParser.WordDocParsing.LtText(true);
+            options.OutputComments = false;
+            var lines = new List<string>();
+
+            Dorvevex.ContentParsing.WordDocParser.ParseText(new Aspose.Words.Document(path), options, lines.Add);
+
+            Assert.Equal(new[] { "{ℭ0}Hello world.{℈0}" }, lines);
+        }
     }
 }
