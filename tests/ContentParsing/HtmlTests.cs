@@ -184,6 +184,28 @@ namespace Dorvevex.Tests.ContentParsing
             Assert.Equal(page, File.ReadAllText(source + ".2.html"));
         }
 
+        /// <summary>Text that reads as markup once decoded stays text, and attribute values keep their quotes, in the review
+        /// document and in both translations; a lower-case doctype is kept.</summary>
+        [Fact]
+        public void HtmlKeepsEscapedTextAndAttributesAndALowerCaseDoctype()
+        {
+            const string page = "<!doctype html><html><head><title>Tom &amp; &lt;Jerry&gt;</title></head><body><p>Cats &lt;b&gt;dogs&lt;/b&gt;</p>"
+                + "<p>One. <img alt=\"say &quot;hi&quot; &amp; go\"> Two &lt;three&gt; <b>bold</b>.</p></body></html>";
+            var source = GetTextTests.Write("html-esc.html", page);
+            var sentences = new List<Sentence>();
+            var blocks = new List<Block>();
+            var review = Path.Combine(GetTextTests.Folder, "html-esc.LT.docx");
+            Html.CreateUserDoc(source, En, Segment, sentences, blocks).Save(review);
+            Parser.ReinsertTranslation(review, source, source + ".out.html");
+            var translated = ReinsertionEngine.CreateTranslation(Ltx("html-esc.html", page, sentences.Select(s => "FR " + s.Text), blocks));
+
+            Assert.Equal(new[] { "Tom & <Jerry>", "Cats <b>dogs</b>", "One.", "Two <three> bold." }, sentences.Select(s => s.Text));
+            // The review document gives the block of several text nodes back without the tags inside its sentences.
+            Assert.Equal(page.Replace("<b>bold</b>", "bold"), File.ReadAllText(source + ".out.html"));
+            Assert.StartsWith("<!doctype html><html><head><title>FR Tom &amp; &lt;Jerry&gt;</title></head><body><p>FR Cats &lt;b&gt;dogs&lt;/b&gt;</p>"
+                + "<p>FR One. <img alt=\"say &quot;hi&quot; &amp; go\">", File.ReadAllText(translated));
+        }
+
         /// <summary>Each section of a review document as "tagged source | working text".</summary>
         private static string[] Sections(WordDocument review)
         {

@@ -73,7 +73,7 @@ namespace Dorvevex.ContentParsing.Documents
             using (var fs = File.OpenRead(srcFilePath))
                 ParseHtmlFile(GetHtmlInput(fs, out _), srcFilePath, doc =>
                 {
-                    document.AddSection(++index, "", doc.Title, sentences, TaggedTextParsingTool.Html, out var p);
+                    document.AddSection(++index, "", doc.Title.ToSafeXmlString(), sentences, TaggedTextParsingTool.Html, out var p);
 
                     blocks.Add(p);
                 }, (ins, lines) =>
@@ -84,10 +84,11 @@ namespace Dorvevex.ContentParsing.Documents
 
                     foreach (var i in lines)
                     {
+                        // The decoded text is escaped again, since the section is parsed as HTML.
                         ParseInline(i, t =>
                         {
-                            markup.Append(t);
-                            text.Append(t);
+                            markup.Append(t.ToSafeXmlString());
+                            text.Append(t.ToSafeXmlString());
 
                             textHits++;
                         }, m => markup.Append(m));
@@ -113,29 +114,33 @@ namespace Dorvevex.ContentParsing.Documents
         public static void ApplyTranslatedContent(Stream srcFileStream, string tgtFilePath, LogiTransData ltData)
         {
             var reinserted = Reinsertion.ReinsertionEngine.GetTranslatedMarkup(ltData);
-            ApplyTranslatedContent(reinserted, srcFileStream, Path.GetFileName(ltData.SourceFilePath), tgtFilePath);
+            ApplyTranslatedContent(reinserted.Select(m => new TaggedTextFragment(m, m)).ToList(), srcFileStream, Path.GetFileName(ltData.SourceFilePath), tgtFilePath);
         }
 
         public static void ReinsertTranslation(string ltDocPath, string srcFilePath, string outFilePath)
         {
-            var reinserted = new List<string>(Word.ReadTranslatedHtmlContent(ltDocPath).Select(tt => tt.RawText));
+            var reinserted = Word.ReadTranslatedHtmlContent(ltDocPath);
             using (var fs = File.OpenRead(srcFilePath))
                 ApplyTranslatedContent(reinserted, fs, Path.GetFileName(srcFilePath), outFilePath);
         }
 
-        private static void ApplyTranslatedContent(IReadOnlyList<string> content, Stream srcFileStream, string srcFileName, string tgtFilePath)
+        /// <summary>
+        /// The title and a lone text node take a fragment's plain text; a block of several text
+        /// nodes takes its markup.
+        /// </summary>
+        private static void ApplyTranslatedContent(IReadOnlyList<TaggedTextFragment> content, Stream srcFileStream, string srcFileName, string tgtFilePath)
         {
             var currBlock = 0;
             var inputHtml = GetHtmlInput(srcFileStream, out var encoding);
             // Only a leading DOCTYPE is kept, up to its first '>', because the output is rebuilt
             // from DocumentElement.OuterHTML, which does not include it.
-            var docType = inputHtml.StartsWith("<!DOCTYPE") ? inputHtml.Substring(0, inputHtml.IndexOf('>') + 1) : "";
+            var docType = inputHtml.StartsWith("<!DOCTYPE", StringComparison.OrdinalIgnoreCase) ? inputHtml.Substring(0, inputHtml.IndexOf('>') + 1) : "";
 
             // Blocks are consumed here in the same order CreateUserDoc emitted them, so content[i]
             // matches the i-th section. A change to block detection on either side shifts every
             // later block.
             ParseHtmlFile(inputHtml, srcFileName,
-                doc => doc.Title = content[currBlock++],
+                doc => doc.Title = content[currBlock++].RawText,
                 (b, ins) =>
                 {
                     var text = new StringBuilder();
@@ -153,7 +158,7 @@ namespace Dorvevex.ContentParsing.Documents
                         if (textNodes.Count > 1)
                         {
                             var fraghtml = b.OwnerDocument.CreateDocumentFragment();
-                            fraghtml.InnerHTML = content[currBlock++];
+                            fraghtml.InnerHTML = content[currBlock++].TaggedText;
                             // Assigning InnerHTML on a fragment yields an html/body wrapper, so
                             // the parsed nodes are taken from the last child (body) of the first
                             // child.
@@ -164,7 +169,7 @@ namespace Dorvevex.ContentParsing.Documents
                                 b.RemoveChild(i);
                         }
                         else if (textNodes.Count > 0)
-                            textNodes.First().TextContent = content[currBlock++];
+                            textNodes.First().TextContent = content[currBlock++].RawText;
                     }
                 }, (doc) =>
                 {
@@ -201,7 +206,7 @@ namespace Dorvevex.ContentParsing.Documents
             {
                 var sb = new StringBuilder("<" + node.LocalName);
                 foreach (Attr attr in node.Attributes)
-                    sb.Append(" " + attr.Name + "=\"" + attr.Value + "\"");
+                    sb.Append(" " + attr.Name + "=\"" + attr.Value.Replace("&", "&amp;").Replace("\"", "&quot;") + "\"");
 
                 sb.Append(">");
                 return sb.ToString();
